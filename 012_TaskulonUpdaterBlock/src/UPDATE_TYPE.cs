@@ -1,0 +1,8 @@
+namespace Taskulon.UpdaterBlock
+{
+    public enum UPDATE_TYPE
+    {
+        UPDATE = 0,
+        PLUGINS = 1
+    }
+}
