@@ -46,7 +46,7 @@ namespace RalneTor.WaitForExit
 				{
 					var zip = new FastZip();
 					zip.CreateEmptyDirectories = true;
-					zip.ExtractZip(file, "", FastZip.Overwrite.Always, null, null, null);
+					zip.ExtractZip(file, ".", FastZip.Overwrite.Always, null, null, null, false);
 				}
 				
 				var psi = new ProcessStartInfo(launch);
