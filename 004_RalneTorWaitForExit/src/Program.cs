@@ -33,6 +33,14 @@ namespace RalneTor.WaitForExit
 				}
 
 				waitFor.WaitForExit();
+				// Mono returns from WaitForExit at once for a process it did not start, so the PID
+				// is looked up again until it is gone.
+				while (!waitFor.HasExited)
+				{
+					Thread.Sleep(200);
+					try { waitFor = Process.GetProcessById(id); }
+					catch (ArgumentException) { break; }
+				}
 
 				mutex.ReleaseMutex();
 			}

@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Taskulon.Tests
+{
+	/// <summary>
+	/// Servers and folders the tests start for themselves, on 127.0.0.1 only.
+	/// </summary>
+	static class Helpers
+	{
+		public static string Bin
+		{
+			get { return Path.GetDirectoryName(typeof(Helpers).Assembly.Location); }
+		}
+
+		public static string TempDir()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "tk5test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		public static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+
+		/// <summary>
+		/// Starts a process and waits until it accepts connections on port.
+		/// </summary>
+		public static Process StartServer(int port, string file, string args)
+		{
+			Process p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+			p.ErrorDataReceived += delegate { };
+			p.OutputDataReceived += delegate { };
+			p.BeginErrorReadLine();
+			p.BeginOutputReadLine();
+			for (int i = 0; i < 100; i++)
+			{
+				try
+				{
+					using (TcpClient c = new TcpClient("127.0.0.1", port))
+						return p;
+				}
+				catch (SocketException)
+				{
+					Thread.Sleep(100);
+				}
+			}
+			p.Kill();
+			throw new Exception("server did not start: " + file + " " + args);
+		}
+
+		public static Process StartFtp(int port, string dir, string user, string password)
+		{
+			return StartServer(port, "/usr/bin/python3", string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d \"{1}\" -u {2} -P {3}", port, dir, user, password));
+		}
+
+		public static void Stop(Process p)
+		{
+			try { p.Kill(); p.WaitForExit(); } catch { }
+		}
+	}
+}
