@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using RalneTor.IconMenuItem;
+using MenuItem = RalneTor.IconMenuItem.MenuItem;
 using Taskulon.Database;
 
 namespace Taskulon.PluginInterface
