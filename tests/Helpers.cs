@@ -64,6 +64,20 @@ namespace Taskulon.Tests
 			return StartServer(port, "/usr/bin/python3", string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -w -d \"{1}\" -u {2} -P {3}", port, dir, user, password));
 		}
 
+		/// <summary>
+		/// Runs the Windows Forms message loop until done says so or ms have passed.
+		/// </summary>
+		public static bool Pump(Func<bool> done, int ms)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done() && watch.ElapsedMilliseconds < ms)
+			{
+				System.Windows.Forms.Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			return done();
+		}
+
 		public static void Stop(Process p)
 		{
 			try { p.Kill(); p.WaitForExit(); } catch { }
