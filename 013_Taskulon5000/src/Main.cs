@@ -18,6 +18,7 @@ using RalneTor.IconMenuItem;
 using RalneTor.Notification;
 using RalneTor.SimpleForm;
 using RalneTor.Common;
+using Form = System.Windows.Forms.Form;
 
 namespace Taskulon5000
 {
@@ -1037,59 +1038,59 @@ namespace Taskulon5000
 				System.Windows.Forms.MenuItem item = null;
 				// These types get no entry in the Plugins menu from the host. Import, export and
 				// referenced types go under Export As instead.
-				if( plugin.Type != PluginType.TYPE_MACRO_MAIN && plugin.Type != PluginType.TYPE_VIEWER &&
-					plugin.Type != PluginType.TYPE_NOTIFCITATION_SHOWN &&
-					plugin.Type != PluginType.TYPE_MACRO_HIDDEN && plugin.Type != PluginType.TYPE_VIEWER_NODIALOG &&
-					plugin.Type != PluginType.TYPE_NOTIFCITATION_MULTITHREAD) {
+				if( plugin.Type != PluginType.MACRO_DONTRUNDONTSHOW && plugin.Type != PluginType.TAB_RUNDONTSHOW &&
+					plugin.Type != PluginType.WINDOW_RUNDONTSHOW &&
+					plugin.Type != PluginType.MACRO_RUNDONTSHOW && plugin.Type != PluginType.TAB_DONTRUNDONTSHOW &&
+					plugin.Type != PluginType.WINDOW_DONTRUNDONTSHOW) {
 					item = new System.Windows.Forms.MenuItem(plugin.Title, new EventHandler(pluginMenuItem_Click));
 					item.Tag = plugin;
 				}
 
 				if(plugin.MenuItem != null) {
 					switch(plugin.MenuType) {
-						case MenuType.MENU_FILE:
+						case MenuType.MAIN_MENU_SECTION:
 							// File-menu items from plugins go just above the Plugins entry, so
 							// they stay above the last separator and Exit.
 							this.menu_File.MenuItems.Add(this.menu_File.MenuItems.IndexOf(this.menu_File_Plugins), plugin.MenuItem);
 							break;
-						case MenuType.MENU_IMPORT_EXPORT:
+						case MenuType.EXPORT_MENU_ITEM:
 							this.menu_File_ExportAs.MenuItems.Add(plugin.MenuItem);
 							break;
-						case MenuType.MENU_TOP:
+						case MenuType.MY_OWN_MENU:
 							// Top-level plugin menus go between File and Help.
 							mainMenu1.MenuItems.Add(1, plugin.MenuItem);
 							break;
 					}
 				}
 
-				if(plugin.Type != PluginType.TYPE_MACRO_MAIN && plugin.Type != PluginType.TYPE_VIEWER &&
-					plugin.Type != PluginType.TYPE_NOTIFCITATION_SHOWN &&
-					plugin.Type != PluginType.TYPE_MACRO_HIDDEN && plugin.Type != PluginType.TYPE_VIEWER_NODIALOG &&
-					plugin.Type != PluginType.TYPE_NOTIFCITATION_MULTITHREAD && plugin.Type != PluginType.TYPE_IMPORT &&
-					plugin.Type != PluginType.TYPE_EXPORT && plugin.Type != PluginType.TYPE_REFERENCED) {
+				if(plugin.Type != PluginType.MACRO_DONTRUNDONTSHOW && plugin.Type != PluginType.TAB_RUNDONTSHOW &&
+					plugin.Type != PluginType.WINDOW_RUNDONTSHOW &&
+					plugin.Type != PluginType.MACRO_RUNDONTSHOW && plugin.Type != PluginType.TAB_DONTRUNDONTSHOW &&
+					plugin.Type != PluginType.WINDOW_DONTRUNDONTSHOW && plugin.Type != PluginType.WINDOW_RUNONEXPORTMENU &&
+					plugin.Type != PluginType.TAB_RUNONEXPORTMENU && plugin.Type != PluginType.MACRO_RUNONEXPORTMENU) {
 					menu_File_Plugins.MenuItems.Add(item);
 				}
-				else if(plugin.Type == PluginType.TYPE_EXPORT || plugin.Type == PluginType.TYPE_IMPORT || plugin.Type == PluginType.TYPE_REFERENCED) {
+				else if(plugin.Type == PluginType.TAB_RUNONEXPORTMENU || plugin.Type == PluginType.WINDOW_RUNONEXPORTMENU || plugin.Type == PluginType.MACRO_RUNONEXPORTMENU) {
 					menu_File_ExportAs.MenuItems.Add(item);
 				}
 
 				switch(plugin.Type) {
-					case PluginType.TYPE_CALCULATOR:
-					case PluginType.TYPE_EXPORT:
-					case PluginType.TYPE_VIEWER_NODIALOG:
-					case PluginType.TYPE_NON_MODAL_DIALOG:
-					case PluginType.TYPE_IMPORT:
-					case PluginType.TYPE_NOTIFCITATION_MULTITHREAD:
-					case PluginType.TYPE_SCREENSAVER:
-					case PluginType.TYPE_REFERENCED:
-					case PluginType.TYPE_MACRO_MAIN:
+					case PluginType.TAB_SHOWONMENU:
+					case PluginType.TAB_RUNONEXPORTMENU:
+					case PluginType.TAB_DONTRUNDONTSHOW:
+					case PluginType.WINDOW_SHOWONMENU:
+					case PluginType.WINDOW_RUNONEXPORTMENU:
+					case PluginType.WINDOW_DONTRUNDONTSHOW:
+					case PluginType.MACRO_RUNONMENU:
+					case PluginType.MACRO_RUNONEXPORTMENU:
+					case PluginType.MACRO_DONTRUNDONTSHOW:
 						break;
-					case PluginType.TYPE_SIMULATION_HIDDEN:
-					case PluginType.TYPE_MACRO_HIDDEN:
+					case PluginType.MACRO_RUNONSTART:
+					case PluginType.MACRO_RUNDONTSHOW:
 						plugin.RunMacro();
 						break;
-					case PluginType.TYPE_CONFIGURATION:
-					case PluginType.TYPE_VIEWER:
+					case PluginType.TAB_SHOWONSTART:
+					case PluginType.TAB_RUNDONTSHOW:
 						Form form = plugin.CreateForm();
 						RalneTor.TabbedMDI.TabPage tab = new RalneTor.TabbedMDI.TabPage(plugin.Title, form);
 						tab.Tag = plugin;
@@ -1107,8 +1108,8 @@ namespace Taskulon5000
 							tabbedMDI.TabPages.Add(tab);
 						}
 						break;
-					case PluginType.TYPE_MODAL_DIALOG:
-					case PluginType.TYPE_NOTIFCITATION_SHOWN:
+					case PluginType.WINDOW_SHOWONSTART:
+					case PluginType.WINDOW_RUNDONTSHOW:
 						Form form1 = plugin.CreateForm();
 						form1.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 						form1.ShowDialog();
@@ -1173,18 +1174,18 @@ namespace Taskulon5000
 			System.Windows.Forms.MenuItem mi = (System.Windows.Forms.MenuItem) sender;
 			Plugin plugin = (Plugin) mi.Tag;
 			switch(plugin.Type) {
-				case PluginType.TYPE_SIMULATION_HIDDEN:
-				case PluginType.TYPE_SCREENSAVER:
-				case PluginType.TYPE_REFERENCED:
-				case PluginType.TYPE_MACRO_HIDDEN:
-				case PluginType.TYPE_MACRO_MAIN:
+				case PluginType.MACRO_RUNONSTART:
+				case PluginType.MACRO_RUNONMENU:
+				case PluginType.MACRO_RUNONEXPORTMENU:
+				case PluginType.MACRO_RUNDONTSHOW:
+				case PluginType.MACRO_DONTRUNDONTSHOW:
 					plugin.RunMacro();
 					break;
-				case PluginType.TYPE_CONFIGURATION:
-				case PluginType.TYPE_CALCULATOR:
-				case PluginType.TYPE_EXPORT:
-				case PluginType.TYPE_VIEWER:
-				case PluginType.TYPE_VIEWER_NODIALOG:
+				case PluginType.TAB_SHOWONSTART:
+				case PluginType.TAB_SHOWONMENU:
+				case PluginType.TAB_RUNONEXPORTMENU:
+				case PluginType.TAB_RUNDONTSHOW:
+				case PluginType.TAB_DONTRUNDONTSHOW:
 					foreach(RalneTor.TabbedMDI.TabPage tab in tabbedMDI.TabPages) {
 						if(tab.Tag != null && (Plugin) tab.Tag == plugin) {
 							tabbedMDI.SelectedTab = tab;
@@ -1197,11 +1198,11 @@ namespace Taskulon5000
 					tabbedMDI.TabPages.Add(newTab);
 					tabbedMDI.SelectedTab = newTab;
 					break;
-				case PluginType.TYPE_MODAL_DIALOG:
-				case PluginType.TYPE_NON_MODAL_DIALOG:
-				case PluginType.TYPE_IMPORT:
-				case PluginType.TYPE_NOTIFCITATION_SHOWN:
-				case PluginType.TYPE_NOTIFCITATION_MULTITHREAD:
+				case PluginType.WINDOW_SHOWONSTART:
+				case PluginType.WINDOW_SHOWONMENU:
+				case PluginType.WINDOW_RUNONEXPORTMENU:
+				case PluginType.WINDOW_RUNDONTSHOW:
+				case PluginType.WINDOW_DONTRUNDONTSHOW:
 					Form form1 = plugin.CreateForm();
 					form1.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 					form1.ShowDialog();
@@ -1243,7 +1244,7 @@ namespace Taskulon5000
 
 		private void KillMacros() {
 			foreach(Plugin plugin in _plugins) {
-				if(plugin.Type == PluginType.TYPE_MACRO_HIDDEN || plugin.Type == PluginType.TYPE_SCREENSAVER || plugin.Type == PluginType.TYPE_SIMULATION_HIDDEN) {
+				if(plugin.Type == PluginType.MACRO_RUNDONTSHOW || plugin.Type == PluginType.MACRO_RUNONMENU || plugin.Type == PluginType.MACRO_RUNONSTART) {
 					plugin.StopMacro();
 				}
 			}

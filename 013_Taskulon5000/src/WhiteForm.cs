@@ -145,11 +145,11 @@ namespace Taskulon5000
             int dockToRightDist = Math.Abs(_taskulonWindow.right - workingArea.Right);
             if (dockToLeftDist < dockToRightDist)
             {
-                this.SideOfDock = SizeSide.Left;
+                this.SideOfDock = SizeSide.LEFT;
             }
             else
             {
-                this.SideOfDock = SizeSide.Right;
+                this.SideOfDock = SizeSide.RIGHT;
             }
             //calculate these variables to animate the show event
             if (nTimeToShow > 10)
@@ -176,7 +176,7 @@ namespace Taskulon5000
                 case WhiteFormStates.hidden:
                     //animate
                     _formState = WhiteFormStates.appearing;
-                    if (this.SideOfDock == SizeSide.Left)
+                    if (this.SideOfDock == SizeSide.LEFT)
                     {
                         // The form starts at zero width on the sidebar's outer edge. On the right
                         // side it starts at the sidebar's left edge, and each tick moves Left back
@@ -258,7 +258,7 @@ namespace Taskulon5000
             switch (this._formState)
             {
                 case WhiteFormStates.appearing:
-                    if ((this.Width < this._fullWidth) && (this.SideOfDock == SizeSide.Left))
+                    if ((this.Width < this._fullWidth) && (this.SideOfDock == SizeSide.LEFT))
                     {
                         this.SetBounds(this.Left, (int)(this.Top), (int)(this.Width + this.nIncrementShow), (int)this.Height);
                     }
@@ -273,7 +273,7 @@ namespace Taskulon5000
                         RalneTor.Common.User32.GetWindowRect(this.taskulonHwnd, ref _taskulonWindow);
                         //this should cause us to only need to draw once
                         this._timer.Stop();
-                        if (this.SideOfDock == SizeSide.Right)
+                        if (this.SideOfDock == SizeSide.RIGHT)
                         {
                             // The sidebar rectangle is re-read so the right edge sits flush
                             // against the sidebar's left edge whatever the steps added up to.
@@ -302,7 +302,7 @@ namespace Taskulon5000
                 case WhiteFormStates.disappearing:
                     // Shrinking continues while Width is positive, and the next tick then hides
                     // and disposes the form.
-                    if ((this.Width > 0) && (this.SideOfDock == SizeSide.Left))
+                    if ((this.Width > 0) && (this.SideOfDock == SizeSide.LEFT))
                     {
                         this.SetBounds(this.Left, (int)this.Top, (int)(this.Width - this.nIncrementShow), (int)this.Height);
                     }
