@@ -78,9 +78,52 @@ namespace Taskulon.Tests
 			return done();
 		}
 
+		public static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(target);
+		}
+
+		public static void Click(object target, string menuItem)
+		{
+			Field<System.Windows.Forms.MenuItem>(target, menuItem).PerformClick();
+		}
+
 		public static void Stop(Process p)
 		{
 			try { p.Kill(); p.WaitForExit(); } catch { }
+		}
+	}
+
+	/// <summary>
+	/// Answers the modal dialogs that open while it lives, each once, from a timer on the
+	/// test's thread, and keeps their titles.
+	/// </summary>
+	sealed class Dialogs : IDisposable
+	{
+		private System.Windows.Forms.Timer _timer = new System.Windows.Forms.Timer();
+		private System.Collections.Generic.HashSet<System.Windows.Forms.Form> _seen = new System.Collections.Generic.HashSet<System.Windows.Forms.Form>();
+		public System.Collections.Generic.List<string> Titles = new System.Collections.Generic.List<string>();
+
+		public Dialogs(Action<System.Windows.Forms.Form> answer)
+		{
+			_timer.Interval = 50;
+			_timer.Tick += delegate
+			{
+				foreach (System.Windows.Forms.Form f in new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms))
+				{
+					if (f.Modal && f.Visible && _seen.Add(f))
+					{
+						Titles.Add(f.Text);
+						answer(f);
+					}
+				}
+			};
+			_timer.Start();
+		}
+
+		public void Dispose()
+		{
+			_timer.Dispose();
 		}
 	}
 }

@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using System.Drawing;
+using Taskulon.Database;
+using Taskulon5000;
+using Xunit;
+
+namespace Taskulon.Tests
+{
+	/// <summary>
+	/// Taskulon5000 as Program starts it: the evaluation check on a fresh data folder, then Main.
+	/// </summary>
+	public class MainTests
+	{
+		public static Main Start(params string[] args)
+		{
+			Program._dataPath = Helpers.TempDir();
+			return StartIn(args);
+		}
+
+		public static Main StartIn(params string[] args)
+		{
+			Assert.True(Program.CheckEvaluation());
+			Assert.Equal(30, Program.evalDaysLeft);
+			Main main = new Main(args);
+			using (new Dialogs(f => f.DialogResult = DialogResult.No))
+			{
+				main.Show();
+				Helpers.Pump(() => false, 200);
+			}
+			return main;
+		}
+
+		internal static void Exit(Main main)
+		{
+			using (new Dialogs(f => f.DialogResult = DialogResult.No))
+			{
+				Helpers.Click(main, "menu_File_Exit");
+				Helpers.Pump(() => main.IsDisposed, 2000);
+			}
+		}
+
+		static string WriteList(Action<Tasks> fill)
+		{
+			Tasks db = new Tasks();
+			db.Priority.AddPriorityRow(1, "High", "Red", false);
+			fill(db);
+			string file = Path.Combine(Helpers.TempDir(), "list.tk5");
+			db.WriteXml(file);
+			return file;
+		}
+
+		static Tasks.TaskListRow AddTask(Tasks db, string id, Tasks.TaskListRow parent)
+		{
+			return db.TaskList.AddTaskListRow(id, parent, 0, DateTime.Now, "Task " + id, "", null, DateTime.Now, false, false, false, 2, 0f, false);
+		}
+
+		[Fact]
+		public void StartReadsSettingsAndLoadsTheLastList()
+		{
+			string list = WriteList(db => AddTask(db, "a", null));
+			Program._dataPath = Helpers.TempDir();
+			File.WriteAllText(Path.Combine(Program._dataPath, "settings.xml"), string.Format(
+				"<settings><Taskulon><LastOpenFile value=\"{0}\" /><LastVersion value=\"1\" /><InitialDock value=\"2\" /></Taskulon></settings>", list));
+			Main main = StartIn();
+
+			Assert.Equal("Task a", main.TasksDB.TaskList.FindByNodeID("a").Title);
+			Assert.Equal("High", main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Single().Title);
+			Rectangle area = Screen.FromControl(main).WorkingArea;
+			Assert.Equal(area.Right, main.Right);
+			Assert.Equal(area.Height, main.Height);
+			Assert.Equal(new[] { "X", "X" }, Helpers.Field<MainMenu>(main, "mainMenu1").MenuItems.Cast<MenuItem>().Select(m => m.Text));
+			Exit(main);
+		}
+
+		[Fact]
+		public void NewAsksToSaveClearsTheListAndPutsBackDefaultPriorities()
+		{
+			Main main = Start(WriteList(db => AddTask(db, "a", null)));
+			main.TasksDB.TaskList.FindByNodeID("a").Title = "changed";
+			using (Dialogs dialogs = new Dialogs(f => f.DialogResult = DialogResult.No))
+			{
+				Helpers.Click(main, "menu_File_New");
+				Assert.Equal(new[] { "Taskulon5000 Open List" }, dialogs.Titles);
+			}
+			Assert.Empty(main.TasksDB.TaskList.Rows);
+			Assert.Equal(new[] { "High", "Normal", "Low" }, main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Select(p => p.Title));
+			Assert.True(main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Single(p => p.Default).ID == (int)TaskPriority.Normal);
+			Exit(main);
+		}
+
+		[Fact]
+		public void OpenConvertsAnOldFormatList()
+		{
+			OldTasksDB old = new OldTasksDB();
+			OldTasksDB.PriorityRow prio = old.Priority.AddPriorityRow("Red", "Urgent", true);
+			old.Tasks.AddTasksRow("o", null, "Old task", 0, 0, "", 0, false, "", "", 1, DateTime.Now, 0, "", DateTime.Now, prio, false, false, "", 0f);
+			string file = Path.Combine(Helpers.TempDir(), "old.tk5");
+			old.WriteXml(file);
+
+			Main main = Start();
+			main.SetSetting("Taskulon", "LastOpenFile", file);
+			using (Dialogs dialogs = new Dialogs(f => { if (f.AcceptButton != null) f.AcceptButton.PerformClick(); else f.DialogResult = DialogResult.OK; }))
+			{
+				Helpers.Click(main, "menu_File_Open");
+				Assert.Equal(new[] { "Open Task List", "Taskulon5000" }, dialogs.Titles);
+			}
+			Assert.Equal("Old task", main.TasksDB.TaskList.FindByNodeID("o").Title);
+			Exit(main);
+		}
+
+		[Fact]
+		public void SaveWritesTheListAndSaveAsWritesANewFile()
+		{
+			string file = WriteList(db => AddTask(db, "a", null));
+			Main main = Start(file);
+			main.TasksDB.TaskList.FindByNodeID("a").Title = "saved";
+			Helpers.Click(main, "menu_File_Save");
+			Tasks read = new Tasks();
+			read.ReadXml(file);
+			Assert.Equal("saved", read.TaskList.FindByNodeID("a").Title);
+			Assert.False(main.TasksDB.HasChanges());
+
+			string other = Path.Combine(Helpers.TempDir(), "other.tk5");
+			main.TasksDB.TaskList.FindByNodeID("a").Title = "saved as";
+			Helpers.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = other;
+			using (new Dialogs(f => f.AcceptButton.PerformClick()))
+				Helpers.Click(main, "menu_File_SaveAs");
+			read = new Tasks();
+			read.ReadXml(other);
+			Assert.Equal("saved as", read.TaskList.FindByNodeID("a").Title);
+			Assert.Equal(other, main.GetSetting("Taskulon", "LastOpenFile", ""));
+			Exit(main);
+		}
+
+		[Fact]
+		public void DetailWindowWritesEditsAndWorkHistory()
+		{
+			Main main = Start(WriteList(db => AddTask(db, "a", null)));
+			Tasks.TaskListRow row = main.TasksDB.TaskList.FindByNodeID("a");
+			main.NewDetailWindow(row, false);
+			WhiteForm window = Application.OpenForms.OfType<WhiteForm>().Single();
+			Helpers.Field<TextBox>(window, "textBox_taskTitle").Text = "Renamed";
+			Helpers.Field<TextBox>(window, "textBox_description").Text = "Details";
+			Helpers.Field<TextBox>(window, "textBox_estHours").Text = "2.5";
+			Assert.Equal("Renamed", row.Title);
+			Assert.Equal("Details", row.Description);
+			Assert.Equal(2.5f, row.EstWorkHours);
+
+			var steps = new[] { Tuple.Create("toolStripButton_Start", 0), Tuple.Create("toolStripButton_Pause", 1), Tuple.Create("toolStripButton_Stop", 2) };
+			foreach (var step in steps)
+			{
+				using (new Dialogs(f => { ((Interruption)f).description.Text = step.Item1; f.DialogResult = DialogResult.OK; }))
+					Helpers.Field<ToolStripButton>(window, step.Item1).PerformClick();
+				Assert.Equal(step.Item2, row.CurrentWorkStatus);
+			}
+			using (new Dialogs(f => f.DialogResult = DialogResult.OK))
+				Helpers.Field<ToolStripButton>(window, "toolStripButton_Note").PerformClick();
+			using (new Dialogs(f => f.DialogResult = DialogResult.Cancel))
+				Helpers.Field<ToolStripButton>(window, "toolStripButton_Start").PerformClick();
+			Assert.Equal(2, row.CurrentWorkStatus);
+			Assert.Equal(new[] { 0, 1, 2, 3 }, row.GetTaskHistoryRows().Select(h => h.Type));
+			Assert.Equal("toolStripButton_Pause", row.GetTaskHistoryRows()[1].Description);
+			Exit(main);
+		}
+
+		[Fact]
+		public void OptionsOkSavesAndTellsPluginsWhileCancelRestores()
+		{
+			Main main = Start();
+			List<string> heard = new List<string>();
+			main.SettingChanged += (section, variable, val) => heard.Add(variable + "=" + val);
+			using (new Dialogs(f => { main.SetSetting("Taskulon", "ShowMinimizeTip", "False"); Assert.Empty(heard); f.DialogResult = DialogResult.OK; }))
+				Helpers.Click(main, "menu_File_Options");
+			Assert.Equal(new[] { "ShowMinimizeTip=False" }, heard);
+			XmlDocument saved = new XmlDocument();
+			saved.Load(Path.Combine(Program._dataPath, "settings.xml"));
+			Assert.Equal("False", saved.SelectSingleNode("/settings/Taskulon/ShowMinimizeTip/@value").Value);
+
+			using (new Dialogs(f => { main.SetSetting("Taskulon", "ShowMinimizeTip", "True"); f.DialogResult = DialogResult.Cancel; }))
+				Helpers.Click(main, "menu_File_Options");
+			Assert.Equal("False", main.GetSetting("Taskulon", "ShowMinimizeTip", "True"));
+			Assert.Single(heard);
+			Exit(main);
+		}
+
+		[Fact]
+		public void CloseHidesToTrayAndExitSavesTheWindow()
+		{
+			Main main = Start();
+			main.Close();
+			Helpers.Pump(() => !main.Visible, 1000);
+			Assert.False(main.Visible);
+			Assert.False(main.IsDisposed);
+			Helpers.Field<ToolStripMenuItem>(main, "showHideTaskulon5000ToolStripMenuItem").PerformClick();
+			Helpers.Pump(() => main.Visible, 1000);
+			Assert.True(main.Visible);
+
+			Helpers.Field<ToolStripMenuItem>(main, "exitToolStripMenuItem").PerformClick();
+			Helpers.Pump(() => main.IsDisposed, 2000);
+			XmlDocument saved = new XmlDocument();
+			saved.Load(Path.Combine(Program._dataPath, "settings.xml"));
+			Assert.Equal("0", saved.SelectSingleNode("/settings/Taskulon/InitialDock/@value").Value);
+			Assert.NotNull(saved.SelectSingleNode("/settings/Taskulon/SizeMainWidth/@value"));
+			Assert.NotNull(saved.SelectSingleNode("/settings/Taskulon/LocationMainX/@value"));
+		}
+
+		[Fact]
+		public void HelpSaysTheFileIsMissingAndAboutShowsTheVersion()
+		{
+			Main main = Start();
+			List<string> texts = new List<string>();
+			using (Dialogs dialogs = new Dialogs(f => { texts.AddRange(f.Controls.Cast<Control>().Select(c => c.Text)); f.DialogResult = DialogResult.OK; }))
+			{
+				Helpers.Click(main, "menu_Help_Help");
+				Helpers.Click(main, "menu_Help_About");
+				Assert.Equal(new[] { "Taskulon5000 ERROR", "About Taskulon5000" }, dialogs.Titles);
+			}
+			Assert.Contains("Version " + typeof(Main).Assembly.GetName().Version, texts);
+			Exit(main);
+		}
+
+		[Fact]
+		public void RegistrationRefusesAWrongOrEmptyCode()
+		{
+			Program._dataPath = Helpers.TempDir();
+			foreach (string code in new[] { "", "ABCD-EFGH-IJKL-MNOP-QRST-UVWX" })
+			{
+				Registration registration = new Registration();
+				registration.textBox_name.Text = "Some User";
+				registration.textBox_code.Text = code;
+				registration.Show();
+				using (Dialogs dialogs = new Dialogs(f => f.DialogResult = DialogResult.OK))
+				{
+					registration.btn_Register.PerformClick();
+					Assert.Equal(new[] { "Taskulon5000 Registration" }, dialogs.Titles);
+				}
+				Assert.NotEqual(DialogResult.Yes, registration.DialogResult);
+			}
+			Assert.Empty(Directory.GetFiles(Program._dataPath));
+		}
+
+		[Fact]
+		public void AParentStaysCheckedOnlyWhileAllItsChildrenAre()
+		{
+			Main main = Start();
+			Tasks.TaskListRow parent = AddTask(main.TasksDB, "p", null);
+			Tasks.TaskListRow first = AddTask(main.TasksDB, "c1", parent);
+			Tasks.TaskListRow second = AddTask(main.TasksDB, "c2", parent);
+
+			first.Checked = true;
+			parent.Checked = true;
+			Assert.False(parent.Checked);
+			second.Checked = true;
+			parent.Checked = true;
+			Assert.True(parent.Checked);
+			first.Checked = false;
+			Assert.False(parent.Checked);
+			Exit(main);
+		}
+	}
+}
