@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Taskulon.Database.Tasks;
+using static Taskulon.Database.Tasks;
 using Taskulon.PluginInterface;
 using Taskulon.PluginInterface.Database;
 
@@ -429,7 +429,8 @@ namespace Taskulon.TreeViewer
 
         private void treeViewEX1_AfterCollapse(object sender, TreeViewEventArgs e)
         {
-            if(!_isLoading)
+            // Mono also collapses a node that is being removed, after its task was deleted.
+            if(!_isLoading && ((TaskListRow)e.Node.Tag).RowState != DataRowState.Deleted)
                 ((TaskListRow)e.Node.Tag).Expanded = false;
         }
 

@@ -398,7 +398,7 @@ namespace Taskulon.TreeViewer
             {
                 if(n.Tag != null)
                 {
-                    if(((Database.Tasks.TaskListRow) n.Tag).CurrentWorkStatus == (int) Taskulon.Database.Workstatus.WorkStatus.WORKING)
+                    if(((Database.Tasks.TaskListRow) n.Tag).CurrentWorkStatus == (int) Taskulon.Database.Types.WorkStatus.WORKING)
                     {
                         return true;
                     }
@@ -418,7 +418,7 @@ namespace Taskulon.TreeViewer
             {
                 if(n.Tag != null)
                 {
-                    if(((Database.Tasks.TaskListRow) n.Tag).CurrentWorkStatus == (int) Taskulon.Database.Workstatus.WorkStatus.PAUSED)
+                    if(((Database.Tasks.TaskListRow) n.Tag).CurrentWorkStatus == (int) Taskulon.Database.Types.WorkStatus.PAUSED)
                     {
                         return true;
                     }

@@ -41,7 +41,7 @@ namespace Taskulon.TreeViewer
         {
             get
             {
-                return Taskulon.PluginInterface.PluginType.INTERFACE;
+                return global::Taskulon.PluginInterface.PluginType.TAB_RUNDONTSHOW;
             }
         }
 	}

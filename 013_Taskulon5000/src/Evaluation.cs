@@ -40,7 +40,7 @@ namespace Taskulon5000
 			StartPosition = FormStartPosition.CenterScreen;
 			AcceptButton = btn_Continue;
 			CancelButton = btn_Continue;
-			Controls.AddRange(new Control[] { text, days, evalDays, btn_Register, btn_Continue });
+			Controls.AddRange(new Control[] { text, days, evalDays, btn_Continue, btn_Register });
 		}
 
 		private void btn_Register_Click(object sender, EventArgs e)
