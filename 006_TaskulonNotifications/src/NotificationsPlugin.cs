@@ -48,7 +48,7 @@ namespace Taskulon.Notifications {
 		}
 		
 		public override PluginType Type {
-			get {return PluginType.Notifications; }
+			get {return PluginType.MACRO_RUNDONTSHOW; }
 		}
 		
 		public override event ShowNotifyEventHandler ShowNotify;

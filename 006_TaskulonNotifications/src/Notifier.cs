@@ -60,7 +60,9 @@ namespace Taskulon.Notifications {
 		/// 00:10:00 and a task due 30 minutes from now, the wait is 20 minutes.
 		/// </summary>
 		NotifyObject RunNotify() {
-			Taskulon.Database.Tasks.TaskListRow[] tasks = (Taskulon.Database.Tasks.TaskListRow[])_taskulon.TasksDB.TaskList.Select("DueDate > '" + DateTime.Now.Add(_prefrences.TimePrior).ToString() + "' AND Checked=false", "DueDate ASC");
+			// The round-trip format keeps the fractions of a second, so a task whose pop-up has just
+			// shown is not picked again with a negative wait.
+			Taskulon.Database.Tasks.TaskListRow[] tasks = (Taskulon.Database.Tasks.TaskListRow[])_taskulon.TasksDB.TaskList.Select("DueDate > '" + DateTime.Now.Add(_prefrences.TimePrior).ToString("o") + "' AND Checked=false", "DueDate ASC");
 			if (tasks.GetLength(0) > 0) {
 				TimeSpan time = tasks[0].DueDate.Subtract(_prefrences.TimePrior) - DateTime.Now;
 				string title = "";
