@@ -27,10 +27,12 @@ namespace Taskulon.Tests
 			Assert.True(Program.CheckEvaluation());
 			Assert.Equal(30, Program.evalDaysLeft);
 			Main main = new Main(args);
-			using (new Dialogs(f => f.DialogResult = DialogResult.No))
+			using (Dialogs dialogs = new Dialogs(f => f.DialogResult = DialogResult.No))
 			{
 				main.Show();
-				Helpers.Pump(() => false, 200);
+				// Xvfb has no window manager to activate the window, so the first activation is raised here.
+				typeof(Form).GetMethod("OnActivated", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(main, new object[] { EventArgs.Empty });
+				Assert.True(Helpers.Pump(() => dialogs.Titles.Contains("Taskulon5000 Evaluation"), 3000));
 			}
 			return main;
 		}

@@ -5,6 +5,7 @@ using System.Threading;
 using Taskulon.Database;
 using Taskulon.PluginInterface;
 using Taskulon5000;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Taskulon.Tests
@@ -39,6 +40,46 @@ namespace Taskulon.Tests
 			main.SetSetting("Notifications", "ShowNotifications", "False");
 			Assert.False(worker.IsAlive);
 			Assert.False(Helpers.Field<Thread>(plugin, "_notifyThread").IsAlive);
+			MainTests.Exit(main);
+		}
+	}
+
+	public class TipOfTheDayTests
+	{
+		[Fact]
+		public void TipsFollowDidYouKnowAndNextGoesRound()
+		{
+			Program._dataPath = Helpers.TempDir();
+			List<string> startTips = new List<string>();
+			Assert.True(Program.CheckEvaluation());
+			Main main = new Main(new string[0]);
+			using (new Dialogs(f => { startTips.Add(f.Text); f.DialogResult = DialogResult.Cancel; }))
+			{
+				main.Show();
+				Helpers.Pump(() => startTips.Contains("Tip of the Day"), 2000);
+			}
+			Assert.Contains("Tip of the Day", startTips);
+			IPlugin plugin = main.Plugins.Single(p => p.Title == "TipOfTheDay");
+			Assert.Equal(PluginType.WINDOW_SHOWONSTART, plugin.Type);
+
+			Form tips = plugin.CreateForm();
+			tips.Show();
+			Label tip = Helpers.Field<Label>(tips, "label_tip");
+			string first = tip.Text;
+			List<string> seen = new List<string>();
+			do
+			{
+				seen.Add(tip.Text);
+				Helpers.Field<Button>(tips, "button_next").PerformClick();
+			} while (tip.Text != first && seen.Count < 100);
+			Assert.Equal(first, tip.Text);
+			Assert.True(seen.Count > 1);
+			Assert.Equal(seen.Count, seen.Distinct().Count());
+
+			Helpers.Field<CheckBox>(tips, "checkBox_showAtStart").Checked = false;
+			Assert.Equal("False", main.GetSetting("Taskulon", "DidYouKnow", "True"));
+			Assert.Equal(PluginType.WINDOW_SHOWONMENU, plugin.Type);
+			tips.Close();
 			MainTests.Exit(main);
 		}
 	}

@@ -32,9 +32,9 @@ namespace Taskulon.TipOfTheDay
                 // Reads the saved setting on each access, so the startup-versus-menu choice
                 // follows the stored flag at the time the host asks.
                 if (_prefrences.DidYouKnow)
-                    return PluginType.StartupMainFormShownPost;
+                    return PluginType.WINDOW_SHOWONSTART;
                 else
-                    return PluginType.MenuClickPostS;
+                    return PluginType.WINDOW_SHOWONMENU;
             }
         }
 

@@ -32,8 +32,17 @@ namespace RalneTor.AppBar
 			get { return _unDockedSize.IsEmpty ? Size : _unDockedSize; }
 		}
 
+		private bool _loaded;
+
+		/// <summary>
+		/// Load is raised once: Mono raises it again when a property change (ShowInTaskbar among
+		/// them) recreates the window's handle.
+		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
+			if (_loaded)
+				return;
+			_loaded = true;
 			base.OnLoad(e);
 			DockOnEdge();
 		}
