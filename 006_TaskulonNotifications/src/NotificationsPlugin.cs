@@ -26,6 +26,9 @@ namespace Taskulon.Notifications {
 				// Any running worker is stopped and joined before a new one starts, so only one
 				// reminder thread is left waiting.
 				StopMacro();
+				// The worker reads a copy taken here, on the thread that changes the list, as the
+				// list is not safe to read from two threads; every change restarts it with a new copy.
+				_notifier.TaskList = _taskulon.TasksDB.TaskList.Copy();
 				_notifier.KEEP_RUNNING = true;
 				_notifyThread = new Thread(_notifier.NotifyThead);
 				_notifyThread.Name = "Taskulon5000 Notify Thread " + _notifyThread.ManagedThreadId.ToString();

@@ -11,6 +11,7 @@ namespace Taskulon.Notifications {
 		NotificationsPlugin.Prefrences _prefrences;
 		Plugin _plugin;
 		internal bool KEEP_RUNNING;
+		internal DataTable TaskList;
 		AutoResetEvent autoEvent;
 		
         internal Notifier(ITaskulon taskulon, NotificationsPlugin.Prefrences prefrences, Plugin plugin) {
@@ -62,7 +63,7 @@ namespace Taskulon.Notifications {
 		NotifyObject RunNotify() {
 			// The round-trip format keeps the fractions of a second, so a task whose pop-up has just
 			// shown is not picked again with a negative wait.
-			Taskulon.Database.Tasks.TaskListRow[] tasks = (Taskulon.Database.Tasks.TaskListRow[])_taskulon.TasksDB.TaskList.Select("DueDate > '" + DateTime.Now.Add(_prefrences.TimePrior).ToString("o") + "' AND Checked=false", "DueDate ASC");
+			Taskulon.Database.Tasks.TaskListRow[] tasks = (Taskulon.Database.Tasks.TaskListRow[])TaskList.Select("DueDate > '" + DateTime.Now.Add(_prefrences.TimePrior).ToString("o") + "' AND Checked=false", "DueDate ASC");
 			if (tasks.GetLength(0) > 0) {
 				TimeSpan time = tasks[0].DueDate.Subtract(_prefrences.TimePrior) - DateTime.Now;
 				string title = "";

@@ -8,7 +8,7 @@ using System.Net;
 using RalneTor.FTP;
 
 using Taskulon.PluginInterface;
-using Taskulon.Database.Tasks;
+using static Taskulon.Database.Tasks;
 
 namespace Taskulon.PublishHTML
 {
@@ -268,6 +268,8 @@ namespace Taskulon.PublishHTML
 		/// </summary>
 		private static void makeHTMLImages(string imgFolder)
 		{
+			// GDI+ under Mono takes the path as it is, without MONO_IOMAP's mapping of backslashes.
+			imgFolder = imgFolder.Replace('\\', Path.DirectorySeparatorChar);
 			Taskulon.PublishHTML.Resources.T.Save(imgFolder + @"01.gif",System.Drawing.Imaging.ImageFormat.Gif);
 			Taskulon.PublishHTML.Resources.L.Save(imgFolder + @"02.gif",System.Drawing.Imaging.ImageFormat.Gif);
 			Taskulon.PublishHTML.Resources.I.Save(imgFolder + @"03.gif",System.Drawing.Imaging.ImageFormat.Gif);

@@ -7,7 +7,7 @@ using RalneTor.PasswordInput;
 using RalneTor.FTP;
 
 using Taskulon.PluginInterface;
-using Taskulon.Database.Tasks;
+using static Taskulon.Database.Tasks;
 
 namespace Taskulon.PublishHTML
 {
@@ -19,7 +19,7 @@ namespace Taskulon.PublishHTML
 		private ITaskulon _taskulon;
 		private Prefrences _prefrences;
 
-		override public PluginType Type { get { return PluginType.MENU; }}
+		override public PluginType Type { get { return PluginType.MACRO_RUNONMENU; }}
 		override public string Title { get { return "PublishHTML"; } }
         override public void RunMacro()
 		{
