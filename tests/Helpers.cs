@@ -88,6 +88,12 @@ namespace Taskulon.Tests
 			Field<System.Windows.Forms.MenuItem>(target, menuItem).PerformClick();
 		}
 
+		public static Process StartTaskServer(int port, string dir, params string[] users)
+		{
+			string args = string.Join(" ", Array.ConvertAll(users, u => "--user " + u));
+			return StartServer(port, "/usr/bin/python3", string.Format("\"{0}\" --port {1} --dir \"{2}\" {3}", Path.Combine(Bin, "..", "stubs", "taskserver.py"), port, dir, args));
+		}
+
 		public static void Stop(Process p)
 		{
 			try { p.Kill(); p.WaitForExit(); } catch { }

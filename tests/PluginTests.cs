@@ -144,4 +144,83 @@ namespace Taskulon.Tests
 			}
 		}
 	}
+
+	public class TaskNetworkingTests
+	{
+		static IPlugin Connect(Main main, int port, string user, string password)
+		{
+			main.SetSetting("ServerClient", "AutoDownload", "False");
+			main.SetSetting("ServerClient", "Host", "127.0.0.1");
+			main.SetSetting("ServerClient", "Port", port.ToString());
+			main.SetSetting("ServerClient", "UserName", user);
+			main.SetSetting("ServerClient", "Password", password);
+			main.SetSetting("ServerClient", "Enable", "True");
+			return main.Plugins.Single(p => p.Title == "TaskNet");
+		}
+
+		[Fact]
+		public void ASentTaskArrivesCountedDownloadedAndLeavesTheQueue()
+		{
+			string queue = Helpers.TempDir();
+			int port = Helpers.FreePort();
+			System.Diagnostics.Process server = Helpers.StartTaskServer(port, queue, "alice:a", "bob:b");
+			try
+			{
+				Main alice = MainTests.Start();
+				IPlugin plugin = Connect(alice, port, "alice", "a");
+				DateTime now = DateTime.Now;
+				alice.TasksDB.TaskList.AddTaskListRow("t1", 0, now, "Fix the roof", "before winter", alice.TasksDB.Priority[0], now.AddDays(2), false, false, false, 2, 3f, false);
+				List<string> notes = new List<string>();
+				alice.ShowNotifyEvent += (s, e) => notes.Add(e.Description);
+				Assert.Equal(MenuType.MY_OWN_MENU, plugin.MenuType);
+				Assert.Same(plugin.MenuItem, Helpers.Field<MainMenu>(alice, "mainMenu1").MenuItems[1]);
+
+				plugin.MenuItem.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Send/View Tasks").PerformClick();
+				Form tab = Helpers.Field<RalneTor.TabbedMDI.TabControl>(alice, "tabbedMDI").SelectedTab.Control;
+				Assert.Equal("Send/View Tasks", tab.Text);
+				tab.GetType().GetMethod("RefreshView").Invoke(tab, null);
+				Helpers.Field<TextBox>(tab, "textBox_user").Text = "bob";
+				ComboBox tasks = Helpers.Field<ComboBox>(tab, "comboBox_task");
+				tasks.SelectedIndex = 0;
+				List<string> said = new List<string>();
+				using (new Dialogs(f => { said.Add(f.Text); f.DialogResult = DialogResult.OK; }))
+					Helpers.Field<Button>(tab, "button_send").PerformClick();
+				Assert.Single(said);
+				MainTests.Exit(alice);
+
+				Main bob = MainTests.Start();
+				notes.Clear();
+				bob.ShowNotifyEvent += (s, e) => notes.Add(e.Description);
+				using (Dialogs refused = new Dialogs(f => f.Invoke(new MethodInvoker(() => f.DialogResult = DialogResult.OK))))
+				{
+					plugin = Connect(bob, port, "bob", "wrong");
+					Assert.True(Helpers.Pump(() => refused.Titles.Count > 0, 8000));
+				}
+				Assert.Null(bob.TasksDB.TaskList.FindByNodeID("t1"));
+
+				bob.SetSetting("ServerClient", "Password", "b");
+				Assert.True(Helpers.Pump(() => notes.Count > 0, 5000));
+				plugin.MenuItem.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Check for New Tasks").PerformClick();
+				Assert.True(Helpers.Pump(() => notes.Count > 1, 5000));
+				Assert.Equal(new[] { "1 available task.", "1 available task." }, notes);
+
+				plugin.MenuItem.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Download Available Tasks").PerformClick();
+				Assert.True(Helpers.Pump(() => bob.TasksDB.TaskList.FindByNodeID("t1") != null && notes.Count > 2, 5000));
+				Tasks.TaskListRow got = bob.TasksDB.TaskList.FindByNodeID("t1");
+				Assert.Equal("Fix the roof", got.Title);
+				Assert.True(got.Downloaded);
+				Assert.Equal(now.AddDays(2), got.DueDate);
+				Assert.Equal(3f, got.EstWorkHours);
+				Assert.EndsWith("[FROM]alice", got.Description);
+				Assert.Equal("1 task recieved.", notes[2]);
+				Helpers.Pump(() => false, 500);
+				Assert.Equal("[]", System.IO.File.ReadAllText(System.IO.Path.Combine(queue, "bob.json")));
+				MainTests.Exit(bob);
+			}
+			finally
+			{
+				Helpers.Stop(server);
+			}
+		}
+	}
 }

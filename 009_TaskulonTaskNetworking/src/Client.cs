@@ -72,6 +72,8 @@ namespace Taskulon.TaskNetworking
 				downNow = true;
 			}
 			string Tempspot = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache); 
+			// Mono names no internet cache folder.
+			if (Tempspot == "") Tempspot = Path.GetTempPath();
 			string TempName = string.Format("{0}\\taskulon_tempClient.xml", Tempspot);
 		
             if (!Directory.Exists(Tempspot))
@@ -87,8 +89,8 @@ namespace Taskulon.TaskNetworking
 			{
 				myClient = new FTPClient(_prefrences.Host, _prefrences.Port, 5000);
 				myClient.Login(_prefrences.UserName, _prefrences.Password.Password);
-				myClient.TransferMode = TransferMode.Binary;
-				myClient.DataMode = RalneTor.FTP.DataMode.Passive;
+				myClient.TransferMode = TransferMode.BINARY;
+				myClient.DataMode = RalneTor.FTP.DataMode.PASV;
 			}
 			catch(Exception exp)
 			{

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Drawing.Design;
 using RalneTor.PasswordInput;
 using RalneTor.IconMenuItem;
+using TaskNetworkingPlugin.Properties;
 
 namespace Taskulon.TaskNetworking
 {
@@ -104,7 +105,7 @@ namespace Taskulon.TaskNetworking
         {
             get
             {
-                return PluginInterface.MenuType.Menu;
+                return PluginInterface.MenuType.MY_OWN_MENU;
             }
         }
 
@@ -138,7 +139,7 @@ namespace Taskulon.TaskNetworking
         {
             get
             {
-                return PluginInterface.PluginType.ServerClient;
+                return PluginInterface.PluginType.MACRO_RUNDONTSHOW;
             }
         }
 
