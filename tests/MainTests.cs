@@ -75,7 +75,10 @@ namespace Taskulon.Tests
 			Rectangle area = Screen.FromControl(main).WorkingArea;
 			Assert.Equal(area.Right, main.Right);
 			Assert.Equal(area.Height, main.Height);
-			Assert.Equal(new[] { "X", "X" }, Helpers.Field<MainMenu>(main, "mainMenu1").MenuItems.Cast<MenuItem>().Select(m => m.Text));
+			Menu.MenuItemCollection menus = Helpers.Field<MainMenu>(main, "mainMenu1").MenuItems;
+			Assert.Same(Helpers.Field<MenuItem>(main, "menu_File"), menus[0]);
+			Assert.Same(Helpers.Field<MenuItem>(main, "menu_Help"), menus[menus.Count - 1]);
+			Assert.Contains("TipOfTheDay", Helpers.Field<MenuItem>(main, "menu_File_Plugins").MenuItems.Cast<MenuItem>().Select(m => m.Text));
 			Exit(main);
 		}
 
