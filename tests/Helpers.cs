@@ -94,6 +94,11 @@ namespace Taskulon.Tests
 			return StartServer(port, "/usr/bin/python3", string.Format("\"{0}\" --port {1} --dir \"{2}\" {3}", Path.Combine(Bin, "..", "stubs", "taskserver.py"), port, dir, args));
 		}
 
+		public static Process StartHttp(int port, string dir)
+		{
+			return StartServer(port, "/usr/bin/python3", string.Format("-m http.server {0} --bind 127.0.0.1 -d \"{1}\"", port, dir));
+		}
+
 		public static void Stop(Process p)
 		{
 			try { p.Kill(); p.WaitForExit(); } catch { }

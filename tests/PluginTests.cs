@@ -223,4 +223,91 @@ namespace Taskulon.Tests
 			}
 		}
 	}
+
+	public class UpdaterTests
+	{
+		static string Md5(byte[] data)
+		{
+			return BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(data)).Replace("-", "");
+		}
+
+		static Form CheckFor(Main main, string what)
+		{
+			MenuItem updates = Helpers.Field<MenuItem>(main, "menu_File").MenuItems.Cast<MenuItem>().Single(m => m.Text == "Updates");
+			updates.MenuItems.Cast<MenuItem>().Single(m => m.Text == what).PerformClick();
+			return Application.OpenForms.Cast<Form>().Last(f => f.GetType().Name == "PForm_Updater");
+		}
+
+		static string[] Names(ListView list)
+		{
+			return list.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text + (i.Checked ? " checked" : "")).ToArray();
+		}
+
+		[Fact]
+		public void ListsNewerFilesAndChecksTheirMd5BeforeHandingOver()
+		{
+			string site = Helpers.TempDir(), work = Helpers.TempDir();
+			byte[] good = System.Text.Encoding.ASCII.GetBytes("a new Taskulon5000");
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(site, "tk5.zip"), good);
+			System.IO.File.WriteAllBytes(System.IO.Path.Combine(site, "tampered.zip"), good);
+			System.IO.File.WriteAllText(System.IO.Path.Combine(site, "updates.xml"), string.Format(@"<UPDATES>
+<FILE NAME=""Taskulon5000"" URI=""tk5.zip"" MD5=""{0}"" TYPE=""UPDATE"" ACTION=""UNZIP"" VERSION=""99.0"" DESCRIPTION="""" />
+<FILE NAME=""TaskList"" URI=""tampered.zip"" MD5=""{1}"" TYPE=""UPDATE"" ACTION=""UNZIP"" VERSION=""99.1"" DESCRIPTION="""" />
+<FILE NAME=""Notifications"" URI=""old.zip"" MD5="""" TYPE=""UPDATE"" ACTION=""UNZIP"" VERSION=""0.1"" DESCRIPTION="""" />
+<FILE NAME=""Calendar"" URI=""calendar.zip"" MD5="""" TYPE=""PLUGINS"" ACTION=""UNZIP"" VERSION=""1.0"" DESCRIPTION=""Shows a calendar"" />
+<FILE NAME=""PublishHTML"" URI=""publish.zip"" MD5="""" TYPE=""PLUGINS"" ACTION=""UNZIP"" VERSION=""9.0"" DESCRIPTION=""installed already"" />
+</UPDATES>", Md5(good), Md5(System.Text.Encoding.ASCII.GetBytes("something else"))));
+			int port = Helpers.FreePort();
+			System.Diagnostics.Process server = Helpers.StartHttp(port, site);
+			string cwd = Environment.CurrentDirectory;
+			try
+			{
+				Environment.CurrentDirectory = work;
+				Main main = MainTests.Start();
+				main.SetSetting("Updater", "UpdateAddress", string.Format("http://127.0.0.1:{0}/", port));
+
+				Form plugins = CheckFor(main, "Get New Plugins");
+				Assert.Equal(new[] { "Calendar Shows a calendar checked" }, Names(Helpers.Field<ListView>(plugins, "listViewUpdates")));
+				plugins.Close();
+
+				Form updater = CheckFor(main, "Check for Updates");
+				Assert.Equal("Taskulon5000 " + main.Version, Names(Helpers.Field<ListView>(updater, "listViewCurrent"))[0]);
+				Assert.Contains("TaskList " + main.Plugins.Single(p => p.Title == "TaskList").Version, Names(Helpers.Field<ListView>(updater, "listViewCurrent")));
+				ListView offered = Helpers.Field<ListView>(updater, "listViewUpdates");
+				Assert.Equal(new[] { "Taskulon5000 99.0 checked", "TaskList 99.1 checked" }, Names(offered));
+
+				List<string> said = new List<string>();
+				using (new Dialogs(f => { System.Reflection.FieldInfo text = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); said.Add(text == null ? f.Text : (string)text.GetValue(f)); f.DialogResult = DialogResult.OK; }))
+				{
+					offered.Items[0].Checked = false;
+					Helpers.Field<Button>(updater, "buttonUpdates").PerformClick();
+					Assert.True(Helpers.Pump(() => said.Count > 0, 5000));
+					Assert.Contains("security check failed", said[0]);
+					Assert.False(System.IO.File.Exists(System.IO.Path.Combine(work, "wait.bat")));
+
+					offered.Items[0].Checked = true;
+					offered.Items[1].Checked = false;
+					Helpers.Field<Button>(updater, "buttonUpdates").PerformClick();
+					Assert.True(Helpers.Pump(() => said.Count > 1 && System.IO.File.Exists(System.IO.Path.Combine(work, "cleanup.bat")), 8000));
+				}
+				Assert.Contains("needs to be closed", said[1]);
+				Assert.Equal(good, System.IO.File.ReadAllBytes(System.IO.Path.Combine(work, "temp", "tk5.zip")));
+				Assert.Contains("RalneTor.WaitForExit.exe %1", System.IO.File.ReadAllText(System.IO.Path.Combine(work, "wait.bat")));
+				Assert.Contains("start /wait RalneTor.WaitForExit.exe temp .\\Taskulon5000.exe", System.IO.File.ReadAllText(System.IO.Path.Combine(work, "copy_files.bat")));
+				Assert.True(System.IO.File.Exists(System.IO.Path.Combine(work, "cleanup.bat")));
+				Assert.Equal(System.IO.File.ReadAllBytes(System.IO.Path.Combine(Helpers.Bin, "RalneTor.WaitForExit.exe")), System.IO.File.ReadAllBytes(System.IO.Path.Combine(work, "RalneTor.WaitForExit.exe")));
+
+				// Here wait.bat cannot start (no Windows command interpreter), so the hand-over that
+				// follows it is raised directly: the updater's ShutDownTaskulon closes Taskulon5000.
+				updater.GetType().GetMethod("OnShutDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(updater, new object[] { EventArgs.Empty });
+				using (new Dialogs(f => f.DialogResult = DialogResult.No))
+					Assert.True(Helpers.Pump(() => main.IsDisposed, 5000));
+			}
+			finally
+			{
+				Environment.CurrentDirectory = cwd;
+				Helpers.Stop(server);
+			}
+		}
+	}
 }

@@ -313,6 +313,15 @@ namespace Taskulon.UpdaterBlock
 			#endregion
 		}
 
+		/// <summary>
+		/// The address the files and the update list are read from: the updater's setting.
+		/// </summary>
+		public string BaseAddress
+		{
+			get { return this._client.BaseAddress; }
+			set { this._client.BaseAddress = value; }
+		}
+
 		private void OnShutDown(System.EventArgs e)
 		{
 			if (this._shutDownTaskulon != null)
@@ -341,7 +350,8 @@ namespace Taskulon.UpdaterBlock
 
 		private bool CheckFile(DownloadObject downloadObject)
 		{
-			MD5Check c = new MD5Check("temp\\" + downloadObject.URI, downloadObject.MD5);
+			// A full path: Mono's File.Exists maps the backslash only in one.
+			MD5Check c = new MD5Check(System.IO.Path.GetFullPath("temp\\" + downloadObject.URI), downloadObject.MD5);
 
 			return c.Verify();
 		}
