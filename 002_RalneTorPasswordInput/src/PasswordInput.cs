@@ -34,7 +34,7 @@ namespace RalneTor.PasswordInput
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			AcceptButton = buttonOK;
 			CancelButton = buttonCancel;
 			Controls.AddRange(new Control[] { textBox1, buttonOK, buttonCancel });

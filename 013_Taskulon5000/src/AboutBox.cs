@@ -25,7 +25,7 @@ namespace Taskulon5000
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			AcceptButton = ok;
 			CancelButton = ok;
 			Controls.AddRange(new Control[] { name, version, ok });

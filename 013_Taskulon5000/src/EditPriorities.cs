@@ -30,7 +30,7 @@ namespace Taskulon5000
 
 			Text = "Edit Priorities";
 			ClientSize = new System.Drawing.Size(340, 240);
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			CancelButton = close;
 			Controls.Add(grid);
 			Controls.Add(close);

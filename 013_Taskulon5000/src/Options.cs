@@ -20,24 +20,21 @@ namespace Taskulon5000
 					AddPage(pages, plugin.Title, plugin.Options);
 			}
 
-			Panel buttons = new Panel();
+			FlowLayoutPanel buttons = new FlowLayoutPanel();
 			buttons.Dock = DockStyle.Bottom;
 			buttons.Height = 35;
+			buttons.FlowDirection = FlowDirection.RightToLeft;
 			Button ok = new Button();
 			ok.Text = "OK";
 			ok.DialogResult = DialogResult.OK;
-			ok.SetBounds(152, 6, 75, 23);
-			ok.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 			Button cancel = new Button();
 			cancel.Text = "Cancel";
 			cancel.DialogResult = DialogResult.Cancel;
-			cancel.SetBounds(233, 6, 75, 23);
-			cancel.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-			buttons.Controls.AddRange(new Control[] { ok, cancel });
+			buttons.Controls.AddRange(new Control[] { cancel, ok });
 
 			Text = "Taskulon5000 Options";
 			ClientSize = new System.Drawing.Size(320, 400);
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			AcceptButton = ok;
 			CancelButton = cancel;
 			Controls.Add(pages);

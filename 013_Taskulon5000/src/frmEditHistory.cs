@@ -42,7 +42,7 @@ namespace Taskulon5000
 
 			Text = "History: " + task.Title;
 			ClientSize = new System.Drawing.Size(420, 260);
-			StartPosition = FormStartPosition.CenterParent;
+			StartPosition = FormStartPosition.CenterScreen;
 			CancelButton = close;
 			Controls.Add(grid);
 			Controls.Add(close);
