@@ -85,6 +85,7 @@ namespace Taskulon.UpdaterBlock
 					continue;
 				ListViewItem item = new ListViewItem(new string[] { name, type == UPDATE_TYPE.UPDATE ? offered.ToString() : file.GetAttribute("DESCRIPTION") });
 				item.Checked = true;
+				item.Group = form.listViewUpdates.Groups[name == "Taskulon5000" ? "main_components" : "plugins"];
 				item.Tag = new DownloadObject(name, file.GetAttribute("URI"), file.GetAttribute("MD5"), file.GetAttribute("TYPE"), file.GetAttribute("ACTION"));
 				form.listViewUpdates.Items.Add(item);
 			}
