@@ -95,6 +95,7 @@ namespace Taskulon.Tests
 			Assert.Empty(main.TasksDB.TaskList.Rows);
 			Assert.Equal(new[] { "High", "Normal", "Low" }, main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Select(p => p.Title));
 			Assert.True(main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Single(p => p.Default).ID == (int)TaskPriority.Normal);
+			Assert.Equal("TaskList", Helpers.Field<RalneTor.TabbedMDI.TabControl>(main, "tabbedMDI").TabPages[0].Text);
 			Exit(main);
 		}
 
@@ -148,13 +149,29 @@ namespace Taskulon.Tests
 			Main main = Start(WriteList(db => AddTask(db, "a", null)));
 			Tasks.TaskListRow row = main.TasksDB.TaskList.FindByNodeID("a");
 			main.NewDetailWindow(row, false);
-			WhiteForm window = Application.OpenForms.OfType<WhiteForm>().Single();
+			WhiteForm window = Application.OpenForms.OfType<WhiteForm>().Single(w => w.DBRow == row);
 			Helpers.Field<TextBox>(window, "textBox_taskTitle").Text = "Renamed";
 			Helpers.Field<TextBox>(window, "textBox_description").Text = "Details";
 			Helpers.Field<TextBox>(window, "textBox_estHours").Text = "2.5";
 			Assert.Equal("Renamed", row.Title);
 			Assert.Equal("Details", row.Description);
 			Assert.Equal(2.5f, row.EstWorkHours);
+			System.Reflection.MethodInfo keyPress = typeof(WhiteForm).GetMethod("textBox_estHours_KeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			foreach (var key in new[] { Tuple.Create('7', false), Tuple.Create('x', true), Tuple.Create('.', true), Tuple.Create('\b', false) })
+			{
+				KeyPressEventArgs press = new KeyPressEventArgs(key.Item1);
+				keyPress.Invoke(window, new object[] { null, press });
+				Assert.Equal(key.Item2, press.Handled);
+			}
+			Helpers.Field<DateTimePicker>(window, "dateTimePicker_dueDate").Value = row.CreatedOn.AddDays(3);
+			Assert.Equal(row.CreatedOn.AddDays(3), row.DueDate);
+			Helpers.Field<Button>(window, "button_clearDueDate").PerformClick();
+			Assert.Equal(row.CreatedOn, row.DueDate);
+			using (Dialogs editor = new Dialogs(f => f.DialogResult = DialogResult.OK))
+			{
+				Helpers.Field<ComboBox>(window, "comboBox_priority").SelectedItem = "(Edit Priorities)";
+				Assert.Equal(new[] { "Edit Priorities" }, editor.Titles);
+			}
 
 			var steps = new[] { Tuple.Create("toolStripButton_Start", 0), Tuple.Create("toolStripButton_Pause", 1), Tuple.Create("toolStripButton_Stop", 2) };
 			foreach (var step in steps)
@@ -227,6 +244,21 @@ namespace Taskulon.Tests
 			}
 			Assert.Contains("Version " + typeof(Main).Assembly.GetName().Version, texts);
 			Exit(main);
+		}
+
+		[Fact]
+		public void AnEvaluationThatIsOverStopsTheStartUntilRegistered()
+		{
+			Program._dataPath = Helpers.TempDir();
+			File.WriteAllText(Path.Combine(Program._dataPath, "evaluation.dat"), DateTime.Now.AddDays(-31).ToString("o"));
+			using (Dialogs dialogs = new Dialogs(f => f.DialogResult = DialogResult.Cancel))
+			{
+				Assert.False(Program.CheckEvaluation());
+				Assert.Equal(new[] { "Taskulon5000 Registration" }, dialogs.Titles);
+			}
+			File.WriteAllText(Path.Combine(Program._dataPath, "evaluation.dat"), DateTime.Now.AddDays(-29.5).ToString("o"));
+			Assert.True(Program.CheckEvaluation());
+			Assert.Equal(1, Program.evalDaysLeft);
 		}
 
 		[Fact]

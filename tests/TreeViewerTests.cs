@@ -107,6 +107,11 @@ namespace Taskulon.Tests
 			Assert.Equal("c", Row("a").ParentNodeID);
 			Assert.Equal(new[] { "Alpha" }, Titles(Node("c").Nodes));
 
+			System.Drawing.Rectangle bounds = Node("c").Bounds;
+			form.GetType().GetMethod("treeViewEX1_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(form, new object[] { tree, new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 2, bounds.Y + 2, 0) });
+			Assert.Contains(Application.OpenForms.OfType<WhiteForm>(), w => w.DBRow == Row("c"));
+
 			Node("b").Collapse();
 			Assert.False(Row("b").Expanded);
 			Node("b").Expand();

@@ -465,10 +465,13 @@ namespace Taskulon.TreeViewer
             else
             {
                 _selectByMouse = SelectByMouse.LEFT;
-                // A left click on a node leaves the tree's own click handling to select it, which
-                // sets the selection back to LEFT. A click on empty space clears the selection and
-                // closes the detail windows.
+                // A left click on a node selects it here, so AfterSelect sees LEFT and opens the
+                // detail window; Mono's tree has already selected it before this event. A click
+                // on empty space clears the selection and closes the detail windows.
                 TreeNode nd = treeViewEX1.GetNodeAt(e.X, e.Y);
+                if (nd != null) {
+                    treeViewEX1.SelectedNode = nd;
+                }
                 if (nd == null) {
                     treeViewEX1.SelectedNode = null;
                     _taskulon.KillDetailWindows();
