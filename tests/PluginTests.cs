@@ -186,6 +186,11 @@ namespace Taskulon.Tests
 				using (new Dialogs(f => { said.Add(f.Text); f.DialogResult = DialogResult.OK; }))
 					Helpers.Field<Button>(tab, "button_send").PerformClick();
 				Assert.Single(said);
+				RalneTor.TabbedMDI.TabControl tabs = Helpers.Field<RalneTor.TabbedMDI.TabControl>(alice, "tabbedMDI");
+				typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(tabs, new object[] { new MouseEventArgs(MouseButtons.Left, 1, tabs.Width - 8, 8, 0) });
+				Assert.True(tab.IsDisposed);
+				Assert.Equal(new[] { "TaskList" }, tabs.TabPages.Cast<RalneTor.TabbedMDI.TabPage>().Select(t => t.Text));
 				MainTests.Exit(alice);
 
 				Main bob = MainTests.Start();
