@@ -26,9 +26,6 @@ namespace RalneTor.TabbedMDI
 		{
 			_tabPages = new TabPageCollection(this);
 			_content = new Panel();
-			_content.Location = new Point(0, StripHeight);
-			_content.Size = new Size(Width, Math.Max(0, Height - StripHeight));
-			_content.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			Controls.Add(_content);
 			SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
 		}
@@ -96,6 +93,15 @@ namespace RalneTor.TabbedMDI
 			if (page == _selectedTab)
 				SelectedTab = _tabPages.Count > 0 ? _tabPages[0] : null;
 			Invalidate();
+		}
+
+		/// <summary>
+		/// The selected tab fills the control below the strip.
+		/// </summary>
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			_content.Bounds = new Rectangle(0, StripHeight, Width, Math.Max(0, Height - StripHeight));
 		}
 
 		private Rectangle CloseButton
