@@ -85,7 +85,8 @@ namespace Taskulon.Tests
 		[Fact]
 		public void NewAsksToSaveClearsTheListAndPutsBackDefaultPriorities()
 		{
-			Main main = Start(WriteList(db => AddTask(db, "a", null)));
+			string file = WriteList(db => AddTask(db, "a", null));
+			Main main = Start(file);
 			main.TasksDB.TaskList.FindByNodeID("a").Title = "changed";
 			using (Dialogs dialogs = new Dialogs(f => f.DialogResult = DialogResult.No))
 			{
@@ -96,6 +97,22 @@ namespace Taskulon.Tests
 			Assert.Equal(new[] { "High", "Normal", "Low" }, main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Select(p => p.Title));
 			Assert.True(main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Single(p => p.Default).ID == (int)TaskPriority.Normal);
 			Assert.Equal("TaskList", Helpers.Field<RalneTor.TabbedMDI.TabControl>(main, "tabbedMDI").TabPages[0].Text);
+
+			// The new list has no file yet: its first Save asks for one and leaves the old file be.
+			AddTask(main.TasksDB, "n", null);
+			string other = Path.Combine(Helpers.TempDir(), "new.tk5");
+			Helpers.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = other;
+			using (Dialogs dialogs = new Dialogs(f => f.AcceptButton.PerformClick()))
+			{
+				Helpers.Click(main, "menu_File_Save");
+				Assert.Single(dialogs.Titles);
+			}
+			Tasks read = new Tasks();
+			read.ReadXml(file);
+			Assert.NotNull(read.TaskList.FindByNodeID("a"));
+			read = new Tasks();
+			read.ReadXml(other);
+			Assert.NotNull(read.TaskList.FindByNodeID("n"));
 			Exit(main);
 		}
 
@@ -131,16 +148,27 @@ namespace Taskulon.Tests
 			Assert.Equal("saved", read.TaskList.FindByNodeID("a").Title);
 			Assert.False(main.TasksDB.HasChanges());
 
+			// Save As asks for a file even with nothing changed.
 			string other = Path.Combine(Helpers.TempDir(), "other.tk5");
-			main.TasksDB.TaskList.FindByNodeID("a").Title = "saved as";
 			Helpers.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = other;
 			using (new Dialogs(f => f.AcceptButton.PerformClick()))
 				Helpers.Click(main, "menu_File_SaveAs");
 			read = new Tasks();
 			read.ReadXml(other);
-			Assert.Equal("saved as", read.TaskList.FindByNodeID("a").Title);
+			Assert.Equal("saved", read.TaskList.FindByNodeID("a").Title);
 			Assert.Equal(other, main.GetSetting("Taskulon", "LastOpenFile", ""));
-			Exit(main);
+
+			// Exit with Yes to save writes the list and leaves no reminder thread running.
+			main.TasksDB.TaskList.FindByNodeID("a").DueDate = DateTime.Now.AddHours(1);
+			using (new Dialogs(f => f.DialogResult = DialogResult.Yes))
+			{
+				Helpers.Click(main, "menu_File_Exit");
+				Assert.True(Helpers.Pump(() => main.IsDisposed, 2000));
+			}
+			read = new Tasks();
+			read.ReadXml(other);
+			Assert.True(read.TaskList.FindByNodeID("a").DueDate > DateTime.Now);
+			Assert.False(Helpers.Field<System.Threading.Thread>(main.Plugins.Single(p => p.Title == "Notifications"), "_notifyThread").IsAlive);
 		}
 
 		[Fact]

@@ -721,6 +721,8 @@ namespace Taskulon5000
 			}
 			TasksDB.Clear();
 			TasksDB.AcceptChanges();
+			// A new list has no file yet, so its first Save asks for a name.
+			_prefrences.LastOpenFile = "";
 			DefaultPriorities();
 			try {
 				foreach(Plugin plugin in this.Plugins) {
@@ -790,11 +792,11 @@ namespace Taskulon5000
 
 		/// <summary>
 		/// Returns false only when the user cancels the save dialog and then chooses not to discard
-		/// the changes. With nothing changed it returns true without writing. Save As always opens
-		/// the dialog.
+		/// the changes. With nothing changed a plain save returns true without writing. Save As
+		/// always opens the dialog.
 		/// </summary>
 		private bool SaveFile(bool forceNewFile) {
-			if(TasksDB.HasChanges()) {
+			if(forceNewFile || TasksDB.HasChanges()) {
 				string lastOpenFile = _prefrences.LastOpenFile;
 				// A plain save writes straight to the last file only if that file still exists.
 				// Otherwise the save dialog is shown.
@@ -1225,15 +1227,15 @@ namespace Taskulon5000
 				ShowHide();
 				return;
 			}
-			// Window geometry and settings are saved before tabs and macros are torn down, and the
-			// task list save prompt comes last.
+			// Window geometry and settings are saved before the tabs are torn down, then the task
+			// list save prompt. Macros stop last, as the save's row changes restart them.
 			SaveWindowProperties();
 			SaveSettings();
-			KillMacros();
 			KillTabs();
 			if(_tasksDB.HasChanges() && MessageBox.Show("Would you like to save changes to your task list?", "Taskulon5000 Open List", MessageBoxButtons.YesNo) == DialogResult.Yes) {
 				SaveFile();
 			}
+			KillMacros();
 		}
 
 		private void KillTabs() {
