@@ -195,11 +195,21 @@ namespace Taskulon.Tests
 			Assert.Equal(row.CreatedOn.AddDays(3), row.DueDate);
 			Helpers.Field<Button>(window, "button_clearDueDate").PerformClick();
 			Assert.Equal(row.CreatedOn, row.DueDate);
-			using (Dialogs editor = new Dialogs(f => f.DialogResult = DialogResult.OK))
+			ComboBox priority = Helpers.Field<ComboBox>(window, "comboBox_priority");
+			using (Dialogs editor = new Dialogs(f => EditPriorities((EditPriorities)f)))
 			{
-				Helpers.Field<ComboBox>(window, "comboBox_priority").SelectedItem = "(Edit Priorities)";
+				priority.SelectedItem = "(Edit Priorities)";
 				Assert.Equal(new[] { "Edit Priorities" }, editor.Titles);
+				priority.DroppedDown = true;
+				Helpers.Pump(() => false, 200);
+				priority.DroppedDown = false;
+				Assert.Single(editor.Titles);
 			}
+			Assert.Equal(new[] { "Top", "Urgent" }, main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Select(p => p.Title));
+			Tasks.PriorityRow urgent = main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Last();
+			Assert.Equal("Purple", urgent.ForeColor);
+			Assert.True(urgent.Default);
+			Assert.Contains("Urgent." + urgent.ID, priority.Items.Cast<string>());
 
 			var steps = new[] { Tuple.Create("toolStripButton_Start", 0), Tuple.Create("toolStripButton_Pause", 1), Tuple.Create("toolStripButton_Stop", 2) };
 			foreach (var step in steps)
@@ -215,7 +225,32 @@ namespace Taskulon.Tests
 			Assert.Equal(2, row.CurrentWorkStatus);
 			Assert.Equal(new[] { 0, 1, 2, 3 }, row.GetTaskHistoryRows().Select(h => h.Type));
 			Assert.Equal("toolStripButton_Pause", row.GetTaskHistoryRows()[1].Description);
+
+			Assert.True(Helpers.Pump(() => window.FormState == WhiteForm.WhiteFormStates.visible, 2000));
+			main.KillDetailWindows();
+			Assert.True(Helpers.Pump(() => window.IsDisposed, 2000));
 			Exit(main);
+		}
+
+		/// <summary>
+		/// Adds Urgent (Purple, default) and renames High to Top with Enter, as a user does with the keys.
+		/// </summary>
+		static void EditPriorities(EditPriorities editor)
+		{
+			System.Reflection.MethodInfo keyMethod = typeof(DataGridView).GetMethod("ProcessDataGridViewKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			Action<Keys> key = k => keyMethod.Invoke(editor.grid, new object[] { new KeyEventArgs(k) });
+			Action<string> type = text => { editor.grid.BeginEdit(true); editor.grid.EditingControl.Text = text; };
+			editor.Controls.OfType<Button>().Single(b => b.Text == "Add Priority").PerformClick();
+			type("Urgent");
+			key(Keys.Tab);
+			type("Purple");
+			key(Keys.Tab);
+			editor.grid.CurrentCell.Value = true;
+			editor.grid.CurrentCell = editor.grid.Rows[0].Cells[0];
+			type("Top");
+			key(Keys.Enter);
+			key(Keys.Enter);
+			editor.DialogResult = DialogResult.OK;
 		}
 
 		[Fact]

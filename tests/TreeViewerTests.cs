@@ -58,9 +58,13 @@ namespace Taskulon.Tests
 			Menu(null, "contextMenu_New");
 			Assert.Equal(4, main.TasksDB.TaskList.Select().Length);
 			Assert.Equal("New Task", Titles(tree.Nodes).Last());
+			Tasks.TaskListRow added = (Tasks.TaskListRow)tree.Nodes[tree.Nodes.Count - 1].Tag;
+			Assert.Equal(added.CreatedOn, added.DueDate);
 			Menu("a", "contextMenu_Child");
 			Assert.Equal("a", main.TasksDB.TaskList.Select("Title='New Task' AND ParentNodeID='a'").Cast<Tasks.TaskListRow>().Single().ParentNodeID);
 			Assert.Equal(new[] { "New Task" }, Titles(Node("a").Nodes));
+			Assert.True(Node("a").IsExpanded);
+			Assert.True(Row("a").Expanded);
 
 			Menu("c", "contextMenu_Complete");
 			Assert.True(Row("c").Checked);
@@ -71,6 +75,8 @@ namespace Taskulon.Tests
 
 			Menu("b", "contextMenu_MoveUP");
 			Assert.Equal(new[] { "Bravo", "Alpha" }, Titles(tree.Nodes).Take(2));
+			Assert.True(Node("b").IsExpanded);
+			Assert.True(Row("b").Expanded);
 			Menu("b", "contextMenu_MoveDOWN");
 			Assert.Equal(new[] { "Alpha", "Bravo" }, Titles(tree.Nodes).Take(2));
 			Menu("c", "contextMenu_MoveROOT");
@@ -85,6 +91,9 @@ namespace Taskulon.Tests
 			Menu("a", "contextMenu_DELETE");
 			Assert.Null(Row("a"));
 			Assert.Equal(3, main.TasksDB.TaskList.Select().Length);
+			Assert.Equal(new[] { "Charlie", "New Task", "Bravo" }, Titles(tree.Nodes));
+			// Bravo's SortOrder is now past the end of its siblings; a change keeps it in the tree.
+			Menu("b", "contextMenu_Complete");
 			Assert.Equal(new[] { "Charlie", "New Task", "Bravo" }, Titles(tree.Nodes));
 			MainTests.Exit(main);
 		}

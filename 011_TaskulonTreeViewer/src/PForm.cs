@@ -668,14 +668,17 @@ namespace Taskulon.TreeViewer
                 treeViewEX1.BeginUpdate();
                 // Passing the current root count as SortOrder appends the new task after the
                 // existing root tasks. The node itself is added by the row-added event.
+                // The clock is read once: a DueDate equal to CreatedOn means no due date, and
+                // under Mono two readings differ.
+                DateTime now = DateTime.Now;
                 _taskulon.TasksDB.TaskList.AddTaskListRow(
                     Guid.NewGuid().ToString(),
                     treeViewEX1.Nodes.Count,
-                    DateTime.Now,
+                    now,
                     "New Task",
                     "",
                     d,
-                    DateTime.Now,
+                    now,
                     false,
                     false,
                     false,
@@ -704,15 +707,16 @@ namespace Taskulon.TreeViewer
 
                 try
                 {
+                    DateTime now = DateTime.Now;
                     _taskulon.TasksDB.TaskList.AddTaskListRow(
                         Guid.NewGuid().ToString(),
                         (TaskListRow)treeViewEX1.SelectedNode.Tag,
                         treeViewEX1.SelectedNode.Nodes.Count,
-                        DateTime.Now,
+                        now,
                         "New Task",
                         "",
                         d,
-                        DateTime.Now,
+                        now,
                         false,
                         false,
                         false,
@@ -720,6 +724,8 @@ namespace Taskulon.TreeViewer
                         0,
                         false);
                     treeViewEX1.SelectedNode.Expand();
+                    // Mono expands a node with no child nodes yet without raising AfterExpand.
+                    ((TaskListRow)treeViewEX1.SelectedNode.Tag).Expanded = true;
                 }
                 catch { }
             }
@@ -900,6 +906,9 @@ namespace Taskulon.TreeViewer
                 while (rc.MoveNext()) {
                     TreeNode n = rc.Current as TreeNode;
                     n.Tag = e.Row;
+                    // Mono collapses a node that is removed and put back (.NET keeps it expanded),
+                    // so the moves below leave Expanded alone and the node follows its row after.
+                    _isLoading = true;
                     // The node needs to be re-parented when its current parent differs from
                     // ParentNodeID. That covers a child becoming a root task, a root task gaining
                     // a parent, and a move between two parents.
@@ -941,10 +950,14 @@ namespace Taskulon.TreeViewer
                         else
                             tnc = treeViewEX1.Nodes;
                         tnc.Remove(n);
-                        tnc.Insert(e.Row.SortOrder, n);
+                        // Past the end, .NET's Insert appends; Mono's loses the node.
+                        tnc.Insert(Math.Min(e.Row.SortOrder, tnc.Count), n);
                     }
                     else if (e.Row.Checked != n.Checked)
                         n.Checked = e.Row.Checked;
+                    if (e.Row.Expanded)
+                        n.Expand();
+                    _isLoading = false;
                     
                     treeViewEX1.GenerateNodeLabel(n);
                     break;

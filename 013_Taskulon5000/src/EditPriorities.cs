@@ -5,7 +5,7 @@ namespace Taskulon5000
 {
 	/// <summary>
 	/// Edits the priorities in place: title, colour (an HTML colour) and default; rows can be
-	/// added and deleted.
+	/// added (Add Priority) and deleted.
 	/// </summary>
 	public class EditPriorities : Form
 	{
@@ -16,12 +16,24 @@ namespace Taskulon5000
 			grid = new DataGridView();
 			grid.Dock = DockStyle.Fill;
 			grid.AutoGenerateColumns = false;
-			grid.AllowUserToAddRows = true;
+			// Mono's DataGridView throws when a row typed into its new-row line is committed to the
+			// bound table, and Enter there adds blank rows, so rows are added by a button instead.
+			grid.AllowUserToAddRows = false;
 			grid.AllowUserToDeleteRows = true;
 			grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Title", HeaderText = "Title" });
 			grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "ForeColor", HeaderText = "Colour" });
 			grid.Columns.Add(new DataGridViewCheckBoxColumn { DataPropertyName = "Default", HeaderText = "Default" });
 			grid.DataSource = priorities;
+
+			Button add = new Button();
+			add.Text = "Add Priority";
+			add.Dock = DockStyle.Bottom;
+			add.Click += delegate
+			{
+				priorities.Rows.Add(null, "New Priority", "Black", false);
+				grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[0];
+				grid.BeginEdit(true);
+			};
 
 			Button close = new Button();
 			close.Text = "Close";
@@ -33,6 +45,7 @@ namespace Taskulon5000
 			StartPosition = FormStartPosition.CenterScreen;
 			CancelButton = close;
 			Controls.Add(grid);
+			Controls.Add(add);
 			Controls.Add(close);
 		}
 	}

@@ -39,6 +39,7 @@ namespace Taskulon5000
         protected int _fullHeight;
         protected int _fullWidth;
         protected int _origMinWidth;
+        protected int _askedWidth = int.MaxValue;
         protected IntPtr taskulonHwnd;
         protected TaskListRow _dbRow;
         private Boolean _stealFocus;
@@ -301,7 +302,14 @@ namespace Taskulon5000
                     break;
                 case WhiteFormStates.disappearing:
                     // Shrinking continues while Width is positive, and the next tick then hides
-                    // and disposes the form.
+                    // and disposes the form. Mono keeps a minimum width, so a form found wider
+                    // than the last step asked for is hidden too.
+                    if (this.Width > _askedWidth)
+                    {
+                        this.Hide();
+                        break;
+                    }
+                    _askedWidth = this.Width - this.nIncrementShow;
                     if ((this.Width > 0) && (this.SideOfDock == SizeSide.LEFT))
                     {
                         this.SetBounds(this.Left, (int)this.Top, (int)(this.Width - this.nIncrementShow), (int)this.Height);
@@ -420,6 +428,9 @@ namespace Taskulon5000
                 // The editor may add or rename priorities, so the list is rebuilt from the
                 // dataset.
                 this.PopulateForm();
+                // Mono keeps the text and selects the item that matches it when the list drops down.
+                if (this.comboBox_priority.Text == "(Edit Priorities)")
+                    this.comboBox_priority.Text = "";
             }
         }
 
