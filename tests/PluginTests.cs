@@ -170,6 +170,8 @@ namespace Taskulon.Tests
 				IPlugin plugin = Connect(alice, port, "alice", "a");
 				DateTime now = DateTime.Now;
 				alice.TasksDB.TaskList.AddTaskListRow("t1", 0, now, "Fix the roof", "before winter", alice.TasksDB.Priority[0], now.AddDays(2), false, false, false, 2, 3f, false);
+				alice.TasksDB.TaskList.AddTaskListRow("t2", 1, now, "Paint", "", alice.TasksDB.Priority[1], now, false, false, false, 2, 0f, false);
+				alice.TasksDB.TaskList.AddTaskListRow("t3", 2, now, "Sweep", "", alice.TasksDB.Priority[2], now, false, false, false, 2, 0f, false);
 				List<string> notes = new List<string>();
 				alice.ShowNotifyEvent += (s, e) => notes.Add(e.Description);
 				Assert.Equal(MenuType.MY_OWN_MENU, plugin.MenuType);
@@ -181,11 +183,14 @@ namespace Taskulon.Tests
 				tab.GetType().GetMethod("RefreshView").Invoke(tab, null);
 				Helpers.Field<TextBox>(tab, "textBox_user").Text = "bob";
 				ComboBox tasks = Helpers.Field<ComboBox>(tab, "comboBox_task");
-				tasks.SelectedIndex = 0;
 				List<string> said = new List<string>();
-				using (new Dialogs(f => { said.Add(f.Text); f.DialogResult = DialogResult.OK; }))
-					Helpers.Field<Button>(tab, "button_send").PerformClick();
-				Assert.Single(said);
+				for (int i = 0; i < 3; i++)
+				{
+					tasks.SelectedIndex = i;
+					using (new Dialogs(f => { said.Add(f.Text); f.DialogResult = DialogResult.OK; }))
+						Helpers.Field<Button>(tab, "button_send").PerformClick();
+				}
+				Assert.Equal(3, said.Count);
 				RalneTor.TabbedMDI.TabControl tabs = Helpers.Field<RalneTor.TabbedMDI.TabControl>(alice, "tabbedMDI");
 				typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
 					.Invoke(tabs, new object[] { new MouseEventArgs(MouseButtons.Left, 1, tabs.Width - 8, 8, 0) });
@@ -207,7 +212,7 @@ namespace Taskulon.Tests
 				Assert.True(Helpers.Pump(() => notes.Count > 0, 5000));
 				plugin.MenuItem.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Check for New Tasks").PerformClick();
 				Assert.True(Helpers.Pump(() => notes.Count > 1, 5000));
-				Assert.Equal(new[] { "1 available task.", "1 available task." }, notes);
+				Assert.Equal(new[] { "3 available tasks.", "3 available tasks." }, notes);
 
 				plugin.MenuItem.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Download Available Tasks").PerformClick();
 				Assert.True(Helpers.Pump(() => bob.TasksDB.TaskList.FindByNodeID("t1") != null && notes.Count > 2, 5000));
@@ -217,7 +222,8 @@ namespace Taskulon.Tests
 				Assert.Equal(now.AddDays(2), got.DueDate);
 				Assert.Equal(3f, got.EstWorkHours);
 				Assert.EndsWith("[FROM]alice", got.Description);
-				Assert.Equal("1 task recieved.", notes[2]);
+				Assert.Equal("3 tasks recieved.", notes[2]);
+				Assert.Equal(new[] { "High", "Normal", "Low" }, new[] { "t1", "t2", "t3" }.Select(id => bob.TasksDB.TaskList.FindByNodeID(id).PriorityRow.Title));
 				Helpers.Pump(() => false, 500);
 				Assert.Equal("[]", System.IO.File.ReadAllText(System.IO.Path.Combine(queue, "bob.json")));
 				MainTests.Exit(bob);
@@ -297,7 +303,7 @@ namespace Taskulon.Tests
 				}
 				Assert.Contains("needs to be closed", said[1]);
 				Assert.Equal(good, System.IO.File.ReadAllBytes(System.IO.Path.Combine(work, "temp", "tk5.zip")));
-				Assert.Contains("RalneTor.WaitForExit.exe %1", System.IO.File.ReadAllText(System.IO.Path.Combine(work, "wait.bat")));
+				Assert.EndsWith("RalneTor.WaitForExit.exe %1\r\ncall copy_files.bat\r\ncall cleanup.bat\r\n", System.IO.File.ReadAllText(System.IO.Path.Combine(work, "wait.bat")));
 				Assert.Contains("start /wait RalneTor.WaitForExit.exe temp .\\Taskulon5000.exe", System.IO.File.ReadAllText(System.IO.Path.Combine(work, "copy_files.bat")));
 				Assert.True(System.IO.File.Exists(System.IO.Path.Combine(work, "cleanup.bat")));
 				Assert.Equal(System.IO.File.ReadAllBytes(System.IO.Path.Combine(Helpers.Bin, "RalneTor.WaitForExit.exe")), System.IO.File.ReadAllBytes(System.IO.Path.Combine(work, "RalneTor.WaitForExit.exe")));

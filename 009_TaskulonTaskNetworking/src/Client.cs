@@ -313,18 +313,18 @@ namespace Taskulon.TaskNetworking
 						/***Add a task***/
 
 						Tasks.PriorityRow connectedColor = null;
-						// Incoming priority 1 maps to the last Priority row and 2 to the first.
+						// Incoming priority 1 maps to the first Priority row and 2 to the last.
 						// Any other value uses the row marked Default. If no row is marked
 						// Default, connectedColor stays null.
 						if (u_bPriority==1)
                         {
                             //highest priority
-							connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[_taskulon.TasksDB.Priority.Rows.Count - 1];
+							connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[0];
                         }
 						else if (u_bPriority == 2)
                         {
                             //lowest priority
-							connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[0];
+							connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[_taskulon.TasksDB.Priority.Rows.Count - 1];
                         }
 						else
 						{   // acceptable priority used as default priority

@@ -114,7 +114,11 @@ namespace Taskulon.TaskNetworking
 				xmlOut.WriteElementString("DESC", row.Description);
 				xmlOut.WriteElementString("DUEBY", row.DueDate.ToString("o", CultureInfo.InvariantCulture));
 				xmlOut.WriteElementString("ESTHOURS", ((byte)Math.Min(255, Math.Round(row.EstWorkHours))).ToString());
-				xmlOut.WriteElementString("PRIORITY", row.IsNull("Priority") ? "0" : row.Priority.ToString());
+				// The receiver reads 1 as its first (highest) priority, 2 as its last (lowest) and
+				// any other value as its default.
+				DataRowCollection priorities = _taskulon.TasksDB.Priority.Rows;
+				int priority = row.IsNull("Priority") ? -1 : priorities.IndexOf(row.PriorityRow);
+				xmlOut.WriteElementString("PRIORITY", priority == 0 ? "1" : priority > 0 && priority == priorities.Count - 1 ? "2" : "0");
 				xmlOut.WriteElementString("COMPLETE", row.Checked.ToString());
 				xmlOut.WriteEndElement();
 				xmlOut.WriteEndElement();

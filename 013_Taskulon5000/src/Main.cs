@@ -1114,6 +1114,7 @@ namespace Taskulon5000
 					case PluginType.WINDOW_RUNDONTSHOW:
 						Form form1 = plugin.CreateForm();
 						form1.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+						form1.Load += new EventHandler(pluginWindow_Load);
 						form1.ShowDialog();
 						break;
 					default:
@@ -1155,6 +1156,16 @@ namespace Taskulon5000
 			// Notifications from plugins are sent to the UI thread before any notifier window is
 			// created.
 			BeginInvoke(ShowNotifyEvent, new object[] { sender, e });
+		}
+
+		private void pluginWindow_Load(object sender, EventArgs e) {
+			// Mono centres a window over its parent after Load without keeping it inside the
+			// working area, as .NET Framework does, so it is centred and kept inside here.
+			Form form = (Form) sender;
+			Rectangle area = Screen.GetWorkingArea(this);
+			form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+			form.Left = Math.Max(area.Left, Math.Min(Left + (Width - form.Width) / 2, area.Right - form.Width));
+			form.Top = Math.Max(area.Top, Math.Min(Top + (Height - form.Height) / 2, area.Bottom - form.Height));
 		}
 
 		private void plugin_ForceTaskulonOpenTab(object sender, EventArgs e) {
@@ -1207,6 +1218,7 @@ namespace Taskulon5000
 				case PluginType.WINDOW_DONTRUNDONTSHOW:
 					Form form1 = plugin.CreateForm();
 					form1.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+					form1.Load += new EventHandler(pluginWindow_Load);
 					form1.ShowDialog();
 					break;
 				default:
