@@ -196,7 +196,7 @@ namespace Taskulon.Tests
 			Helpers.Field<Button>(window, "button_clearDueDate").PerformClick();
 			Assert.Equal(row.CreatedOn, row.DueDate);
 			ComboBox priority = Helpers.Field<ComboBox>(window, "comboBox_priority");
-			using (Dialogs editor = new Dialogs(f => EditPriorities((EditPriorities)f)))
+			using (Dialogs editor = new Dialogs(f => AddAndRenamePriorities((EditPriorities)f)))
 			{
 				priority.SelectedItem = "(Edit Priorities)";
 				Assert.Equal(new[] { "Edit Priorities" }, editor.Titles);
@@ -235,7 +235,7 @@ namespace Taskulon.Tests
 		/// <summary>
 		/// Adds Urgent (Purple, default) and renames High to Top with Enter, as a user does with the keys.
 		/// </summary>
-		static void EditPriorities(EditPriorities editor)
+		static void AddAndRenamePriorities(EditPriorities editor)
 		{
 			System.Reflection.MethodInfo keyMethod = typeof(DataGridView).GetMethod("ProcessDataGridViewKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			Action<Keys> key = k => keyMethod.Invoke(editor.grid, new object[] { new KeyEventArgs(k) });
