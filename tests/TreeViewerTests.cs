@@ -92,8 +92,8 @@ namespace Taskulon.Tests
 			Assert.Null(Row("a"));
 			Assert.Equal(3, main.TasksDB.TaskList.Select().Length);
 			Assert.Equal(new[] { "Charlie", "New Task", "Bravo" }, Titles(tree.Nodes));
-			// Bravo's SortOrder is now past the end of its siblings; a change keeps it in the tree.
-			Menu("b", "contextMenu_Complete");
+			// The tasks after the deleted one take their new indexes as SortOrder: a change keeps the order.
+			Menu(tree.Nodes[1].Name, "contextMenu_Complete");
 			Assert.Equal(new[] { "Charlie", "New Task", "Bravo" }, Titles(tree.Nodes));
 			MainTests.Exit(main);
 		}
@@ -112,9 +112,14 @@ namespace Taskulon.Tests
 
 			dragOnto("b", "c");
 			Assert.True(Row("b").IsParentNodeIDNull());
-			dragOnto("a", "c");
-			Assert.Equal("c", Row("a").ParentNodeID);
-			Assert.Equal(new[] { "Alpha" }, Titles(Node("c").Nodes));
+			// Alpha leaves Bravo alone at the top and joins Charlie: each takes its index as SortOrder.
+			dragOnto("a", "b");
+			Assert.Equal(new[] { "Alpha", "Charlie" }, Titles(Node("b").Nodes));
+			Assert.Equal(new[] { 0, 0, 1 }, new[] { Row("b").SortOrder, Row("a").SortOrder, Row("c").SortOrder });
+			// Charlie's SortOrder is past the end of Alpha's empty child list.
+			dragOnto("c", "a");
+			Assert.Equal("a", Row("c").ParentNodeID);
+			Assert.Equal(new[] { "Charlie" }, Titles(Node("a").Nodes));
 
 			System.Drawing.Rectangle bounds = Node("c").Bounds;
 			form.GetType().GetMethod("treeViewEX1_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance)

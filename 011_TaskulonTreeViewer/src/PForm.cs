@@ -755,10 +755,12 @@ namespace Taskulon.TreeViewer
                 try
                 {
                     TaskListRow dr = (TaskListRow)treeViewEX1.SelectedNode.Tag;
+                    TreeNodeCollection siblings = treeViewEX1.SelectedNode.Parent != null ? treeViewEX1.SelectedNode.Parent.Nodes : treeViewEX1.Nodes;
                     dr.Delete();
                     // The row's delete event also looks the node up by NodeID. Once the node has
                     // been removed here, that lookup finds nothing.
                     treeViewEX1.SelectedNode.Remove();
+                    RenumberSiblings(siblings);
                 }
                 catch { }
             }
@@ -909,6 +911,7 @@ namespace Taskulon.TreeViewer
                     // Mono collapses a node that is removed and put back (.NET keeps it expanded),
                     // so the moves below leave Expanded alone and the node follows its row after.
                     _isLoading = true;
+                    TreeNodeCollection oldSiblings = null;
                     // The node needs to be re-parented when its current parent differs from
                     // ParentNodeID. That covers a child becoming a root task, a root task gaining
                     // a parent, and a move between two parents.
@@ -919,6 +922,7 @@ namespace Taskulon.TreeViewer
                         (n.Parent == null) && !e.Row.IsNull("ParentNodeID")
                     )
                     {
+                        oldSiblings = n.Parent != null ? n.Parent.Nodes : treeViewEX1.Nodes;
                         if (n.Parent != null)
                             n.Parent.Nodes.Remove(n);
                         else
@@ -958,6 +962,12 @@ namespace Taskulon.TreeViewer
                     if (e.Row.Expanded)
                         n.Expand();
                     _isLoading = false;
+                    // The siblings the task left and those it joined take their indexes as SortOrder.
+                    if (oldSiblings != null)
+                    {
+                        RenumberSiblings(oldSiblings);
+                        RenumberSiblings(n.Parent != null ? n.Parent.Nodes : treeViewEX1.Nodes);
+                    }
                     
                     treeViewEX1.GenerateNodeLabel(n);
                     break;
@@ -1004,6 +1014,17 @@ namespace Taskulon.TreeViewer
 
         private bool _hasBeenActivated = false;
         private bool _isLoading = false;
+
+        /// <summary>
+        /// Sets each sibling's SortOrder to its node's index, the match the row-changed handler
+        /// relies on.
+        /// </summary>
+        private void RenumberSiblings(TreeNodeCollection siblings)
+        {
+            foreach (TreeNode s in siblings)
+                if (((TaskListRow)s.Tag).SortOrder != s.Index)
+                    ((TaskListRow)s.Tag).SortOrder = s.Index;
+        }
 
         /// <summary>
         /// Recursively adds parentRow's children in SortOrder, then restores each child's expanded
