@@ -294,6 +294,7 @@ namespace Taskulon.Tests
 					Helpers.Field<Button>(updater, "buttonUpdates").PerformClick();
 					Assert.True(Helpers.Pump(() => said.Count > 0, 5000));
 					Assert.Contains("security check failed", said[0]);
+					Assert.False(System.IO.File.Exists(System.IO.Path.Combine(work, "temp", "tampered.zip")));
 					Assert.False(System.IO.File.Exists(System.IO.Path.Combine(work, "wait.bat")));
 
 					offered.Items[0].Checked = true;

@@ -340,6 +340,8 @@ namespace Taskulon.UpdaterBlock
 			}
 			else
 			{
+				// The refused file goes, or the next hand-over would unpack it from temp\ too.
+				System.IO.File.Delete(System.IO.Path.GetFullPath("temp\\" + ((DownloadObject)e.UserState).URI));
 				this._downloadedFiles = 0;
 				this._fileStack.Clear();
 
