@@ -193,6 +193,7 @@ namespace Taskulon.Tests
 			}
 			Helpers.Field<DateTimePicker>(window, "dateTimePicker_dueDate").Value = row.CreatedOn.AddDays(3);
 			Assert.Equal(row.CreatedOn.AddDays(3), row.DueDate);
+			Assert.True(Helpers.Field<Button>(window, "button_clearDueDate").Height >= 22);
 			Helpers.Field<Button>(window, "button_clearDueDate").PerformClick();
 			Assert.Equal(row.CreatedOn, row.DueDate);
 			ComboBox priority = Helpers.Field<ComboBox>(window, "comboBox_priority");

@@ -279,6 +279,8 @@ namespace Taskulon.Tests
 
 				Form plugins = CheckFor(main, "Get New Plugins");
 				Assert.Equal(new[] { "Calendar Shows a calendar checked" }, Names(Helpers.Field<ListView>(plugins, "listViewUpdates")));
+				// Mono leaves a button under 22 pixels high without its text.
+				Assert.True(Helpers.Field<Button>(plugins, "buttonUpdates").Height >= 22);
 				plugins.Close();
 
 				Form updater = CheckFor(main, "Check for Updates");

@@ -141,8 +141,9 @@ namespace Taskulon.UpdaterBlock
 				new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 8.372093F));
 			this.tableLayoutPanel2.RowStyles.Add(
 				new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 91.62791F));
+			// Mono draws no text on a button under 22 pixels high, so the row is one pixel taller.
 			this.tableLayoutPanel2.RowStyles.Add(
-				new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 27F));
+				new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 28F));
 			this.tableLayoutPanel2.Size = new System.Drawing.Size(395, 272);
 			this.tableLayoutPanel2.TabIndex = 12;
 			// 

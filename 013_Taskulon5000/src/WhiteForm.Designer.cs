@@ -194,7 +194,9 @@ namespace Taskulon5000
             // 
             this.button_clearDueDate.Location = new System.Drawing.Point(122, 41);
             this.button_clearDueDate.Name = "button_clearDueDate";
-            this.button_clearDueDate.Size = new System.Drawing.Size(24, 19);
+            // Mono draws no text on a button under 22 pixels high: it fills its 22-pixel row.
+            this.button_clearDueDate.Margin = new System.Windows.Forms.Padding(3, 0, 3, 0);
+            this.button_clearDueDate.Size = new System.Drawing.Size(24, 22);
             this.button_clearDueDate.TabIndex = 5;
             this.button_clearDueDate.Text = "X";
             this.button_clearDueDate.UseVisualStyleBackColor = true;
