@@ -5,7 +5,9 @@ cd "$(dirname "$0")"
 dotnet build Taskulon5000.sln -nologo -v q || exit 1
 export MONO_IOMAP=all
 log=$(mktemp)
-timeout 1200 xvfb-run -a mono bin/xunit.console.exe bin/Taskulon.Tests.dll -noappdomain -parallel none "$@" 2>&1 | tee "$log"
+# Xvfb servers of other jobs that share the network (abstract sockets :99 and up) are
+# passed over from a random start.
+timeout 1200 xvfb-run -a -n $((RANDOM + 1000)) mono bin/xunit.console.exe bin/Taskulon.Tests.dll -noappdomain -parallel none "$@" 2>&1 | tee "$log"
 rc=$?
 line=$(grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' "$log" | tail -1)
 read -r total errors failed skipped <<<"$(echo "$line" | grep -o '[0-9]\+' | tr '\n' ' ')"
