@@ -214,6 +214,7 @@ namespace Taskulon.Tests
 				Assert.True(Helpers.Pump(() => notes.Count > 1, 5000));
 				Assert.Equal(new[] { "3 available tasks.", "3 available tasks." }, notes);
 
+				bob.TasksDB.TaskList.AddTaskListRow("own", 0, now, "Bob own task", "", bob.TasksDB.Priority[1], now, false, false, false, 2, 0f, false);
 				plugin.MenuItem.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Download Available Tasks").PerformClick();
 				Assert.True(Helpers.Pump(() => bob.TasksDB.TaskList.FindByNodeID("t1") != null && notes.Count > 2, 5000));
 				Tasks.TaskListRow got = bob.TasksDB.TaskList.FindByNodeID("t1");
@@ -224,6 +225,8 @@ namespace Taskulon.Tests
 				Assert.EndsWith("[FROM]alice", got.Description);
 				Assert.Equal("3 tasks recieved.", notes[2]);
 				Assert.Equal(new[] { "High", "Normal", "Low" }, new[] { "t1", "t2", "t3" }.Select(id => bob.TasksDB.TaskList.FindByNodeID(id).PriorityRow.Title));
+				// The downloaded tasks go after Bob's own task, in the order they came.
+				Assert.Equal(new[] { 1, 2, 3 }, new[] { "t1", "t2", "t3" }.Select(id => bob.TasksDB.TaskList.FindByNodeID(id).SortOrder));
 				Helpers.Pump(() => false, 500);
 				Assert.Equal("[]", System.IO.File.ReadAllText(System.IO.Path.Combine(queue, "bob.json")));
 				MainTests.Exit(bob);

@@ -95,6 +95,10 @@ namespace Taskulon.Tests
 			// The tasks after the deleted one take their new indexes as SortOrder: a change keeps the order.
 			Menu(tree.Nodes[1].Name, "contextMenu_Complete");
 			Assert.Equal(new[] { "Charlie", "New Task", "Bravo" }, Titles(tree.Nodes));
+			// Save commits the deleted row too; the tree still draws the next new task.
+			Helpers.Click(main, "menu_File_Save");
+			Menu(null, "contextMenu_New");
+			Assert.True(tree.Nodes[3].IsVisible);
 			MainTests.Exit(main);
 		}
 

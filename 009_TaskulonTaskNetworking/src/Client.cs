@@ -340,7 +340,7 @@ namespace Taskulon.TaskNetworking
 						try
 						{
 							_taskulon.TasksDB.TaskList.AddTaskListRow(u_sid,
-								0,
+								_taskulon.TasksDB.TaskList.Select("ParentNodeID is null").Length,
 								u_dDate,
 								u_sTitle,
 								u_sDesc + Environment.NewLine + "[DOWNLOADED DETAILS]" + Environment.NewLine + "[FROM]" + u_sUSER,

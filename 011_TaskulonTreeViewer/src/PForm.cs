@@ -898,8 +898,9 @@ namespace Taskulon.TreeViewer
                     //that we are checking for stuff before its in the DB.
                 }
             }
-            // Maybe something needs to change place...
-            else
+            // Maybe something needs to change place... A deleted row's Commit (on Save) comes
+            // when the row is no longer in the table, and gets nothing done here.
+            else if (e.Row.RowState != DataRowState.Detached)
             {
                 // For any other change, the task's node is moved to the parent named by the row,
                 // then placed at the index given by SortOrder, and finally its label is refreshed.
