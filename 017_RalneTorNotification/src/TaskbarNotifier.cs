@@ -107,8 +107,10 @@ namespace RalneTor.Notification
 					Opacity = _timeToHide <= 0 ? 0 : Math.Max(0, 1 - elapsed / _timeToHide);
 					if (elapsed >= _timeToHide)
 					{
+						// Mono refuses Close while another form is modal (.NET does not), so the
+						// pop-up is disposed instead.
 						_timer.Stop();
-						Close();
+						Dispose();
 					}
 					break;
 			}
