@@ -61,6 +61,26 @@ namespace Taskulon.Tests
 			return db.TaskList.AddTaskListRow(id, parent, 0, DateTime.Now, "Task " + id, "", null, DateTime.Now, false, false, false, 2, 0f, false);
 		}
 
+		/// <summary>
+		/// Implements IPlugin without being a Plugin: the start skips it.
+		/// </summary>
+		public class NoPlugin : global::Taskulon.PluginInterface.IPlugin
+		{
+			public string Title { get { return "NoPlugin"; } }
+			public event global::Taskulon.PluginInterface.ForceTaskulonOpenTabEventHandler ForceTaskulonOpenTab;
+			public event global::Taskulon.PluginInterface.ShowNotifyEventHandler ShowNotify;
+			public event EventHandler ShutDown;
+			public global::Taskulon.PluginInterface.PluginType Type { get { return global::Taskulon.PluginInterface.PluginType.MACRO_RUNONMENU; } }
+			public object Options { get { return null; } }
+			public RalneTor.IconMenuItem.MenuItem MenuItem { get { return null; } }
+			public global::Taskulon.PluginInterface.MenuType MenuType { get { return global::Taskulon.PluginInterface.MenuType.MY_OWN_MENU; } }
+			public global::Taskulon.PluginInterface.ITaskulon Taskulon { set { } }
+			public Version Version { get; set; }
+			public Form CreateForm() { return null; }
+			public void RunMacro() { }
+			public void StopMacro() { }
+		}
+
 		[Fact]
 		public void StartReadsSettingsAndLoadsTheLastList()
 		{
@@ -68,7 +88,17 @@ namespace Taskulon.Tests
 			Program._dataPath = Helpers.TempDir();
 			File.WriteAllText(Path.Combine(Program._dataPath, "settings.xml"), string.Format(
 				"<settings><Taskulon><LastOpenFile value=\"{0}\" /><LastVersion value=\"1\" /><InitialDock value=\"2\" /></Taskulon></settings>", list));
-			Main main = StartIn();
+			string noPlugin = Path.Combine(Helpers.Bin, "Plugins", "NoPlugin.dll");
+			File.Copy(typeof(NoPlugin).Assembly.Location, noPlugin, true);
+			Main main;
+			try
+			{
+				main = StartIn();
+			}
+			finally
+			{
+				File.Delete(noPlugin);
+			}
 
 			Assert.Equal("Task a", main.TasksDB.TaskList.FindByNodeID("a").Title);
 			Assert.Equal("High", main.TasksDB.Priority.Rows.Cast<Tasks.PriorityRow>().Single().Title);
@@ -113,7 +143,28 @@ namespace Taskulon.Tests
 			read = new Tasks();
 			read.ReadXml(other);
 			Assert.NotNull(read.TaskList.FindByNodeID("n"));
-			Exit(main);
+
+			// Exit, Yes to save, the save dialog cancelled and the changes kept: the program stays.
+			Helpers.Click(main, "menu_File_New");
+			AddTask(main.TasksDB, "m", null);
+			Queue<DialogResult> answers = new Queue<DialogResult>(new[] { DialogResult.Yes, DialogResult.Cancel, DialogResult.No });
+			using (new Dialogs(f => f.DialogResult = answers.Dequeue()))
+			{
+				Helpers.Click(main, "menu_File_Exit");
+				Helpers.Pump(() => answers.Count == 0, 3000);
+			}
+			Assert.False(main.IsDisposed);
+			// Saved in the save dialog at exit, the file is the last file at the next start.
+			string third = Path.Combine(Helpers.TempDir(), "third.tk5");
+			Helpers.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = third;
+			using (new Dialogs(f => { if (f.Text == "Taskulon5000 Open List") f.DialogResult = DialogResult.Yes; else f.AcceptButton.PerformClick(); }))
+			{
+				Helpers.Click(main, "menu_File_Exit");
+				Assert.True(Helpers.Pump(() => main.IsDisposed, 3000));
+			}
+			XmlDocument saved = new XmlDocument();
+			saved.Load(Path.Combine(Program._dataPath, "settings.xml"));
+			Assert.Equal(third, saved.SelectSingleNode("/settings/Taskulon/LastOpenFile/@value").Value);
 		}
 
 		[Fact]
@@ -293,6 +344,8 @@ namespace Taskulon.Tests
 			Assert.Equal("0", saved.SelectSingleNode("/settings/Taskulon/InitialDock/@value").Value);
 			Assert.NotNull(saved.SelectSingleNode("/settings/Taskulon/SizeMainWidth/@value"));
 			Assert.NotNull(saved.SelectSingleNode("/settings/Taskulon/LocationMainX/@value"));
+			// A fresh install stores its version, so its first saved file brings no upgrade notice.
+			Assert.Equal(typeof(Main).Assembly.GetName().Version.ToString(), saved.SelectSingleNode("/settings/Taskulon/LastVersion/@value").Value);
 		}
 
 		[Fact]

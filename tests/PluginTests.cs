@@ -278,12 +278,24 @@ namespace Taskulon.Tests
 			{
 				Environment.CurrentDirectory = work;
 				Main main = MainTests.Start();
+				object options = main.Plugins.Single(p => p.Title == "Updater").Options;
+				Assert.StartsWith("https://", (string)options.GetType().GetProperty("UpdateAddress").GetValue(options));
 				main.SetSetting("Updater", "UpdateAddress", string.Format("http://127.0.0.1:{0}/", port));
 
 				Form plugins = CheckFor(main, "Get New Plugins");
 				Assert.Equal(new[] { "Calendar Shows a calendar checked" }, Names(Helpers.Field<ListView>(plugins, "listViewUpdates")));
 				// Mono leaves a button under 22 pixels high without its text.
 				Assert.True(Helpers.Field<Button>(plugins, "buttonUpdates").Height >= 22);
+				// calendar.zip is missing on the server: a download problem, not a failed check.
+				List<string> said = new List<string>();
+				Action<Form> tell = f => { System.Reflection.FieldInfo text = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); said.Add(text == null ? f.Text : (string)text.GetValue(f)); f.DialogResult = DialogResult.OK; };
+				using (new Dialogs(tell))
+				{
+					Helpers.Field<Button>(plugins, "buttonUpdates").PerformClick();
+					Assert.True(Helpers.Pump(() => said.Count > 0, 5000));
+				}
+				Assert.StartsWith("Problem Downloading Files", said[0]);
+				said.Clear();
 				plugins.Close();
 
 				Form updater = CheckFor(main, "Check for Updates");
@@ -292,8 +304,7 @@ namespace Taskulon.Tests
 				ListView offered = Helpers.Field<ListView>(updater, "listViewUpdates");
 				Assert.Equal(new[] { "Taskulon5000 99.0 checked", "TaskList 99.1 checked" }, Names(offered));
 
-				List<string> said = new List<string>();
-				using (new Dialogs(f => { System.Reflection.FieldInfo text = f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); said.Add(text == null ? f.Text : (string)text.GetValue(f)); f.DialogResult = DialogResult.OK; }))
+				using (new Dialogs(tell))
 				{
 					offered.Items[0].Checked = false;
 					Helpers.Field<Button>(updater, "buttonUpdates").PerformClick();
@@ -304,6 +315,8 @@ namespace Taskulon.Tests
 
 					offered.Items[0].Checked = true;
 					offered.Items[1].Checked = false;
+					// A second click while the download runs changes nothing.
+					Helpers.Field<Button>(updater, "buttonUpdates").PerformClick();
 					Helpers.Field<Button>(updater, "buttonUpdates").PerformClick();
 					Assert.True(Helpers.Pump(() => said.Count > 1 && System.IO.File.Exists(System.IO.Path.Combine(work, "cleanup.bat")), 8000));
 				}

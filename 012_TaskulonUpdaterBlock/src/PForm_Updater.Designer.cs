@@ -284,7 +284,7 @@ namespace Taskulon.UpdaterBlock
 			this._files = new System.Collections.ArrayList();
 
 			this._client = new System.Net.WebClient();
-			this._client.BaseAddress = "http://updates.example/taskulon/files/";
+			this._client.BaseAddress = "https://updates.example/taskulon/files/";
 			this._fileStack = new System.Collections.Stack();
 
 			this._client.DownloadProgressChanged += this._client_DownloadProgressChanged;
@@ -334,7 +334,17 @@ namespace Taskulon.UpdaterBlock
 
 		private void _client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
 		{
-			if (this.CheckFile(e.UserState as DownloadObject))
+			// A download that failed or was cancelled is said as such, and what it left goes.
+			if (e.Error != null || e.Cancelled)
+			{
+				System.IO.File.Delete(System.IO.Path.GetFullPath("temp\\" + ((DownloadObject)e.UserState).URI));
+				this._downloadedFiles = 0;
+				this._fileStack.Clear();
+
+				System.Windows.Forms.MessageBox.Show(
+					"Problem Downloading Files... Try again later" + (e.Error != null ? System.Environment.NewLine + System.Environment.NewLine + e.Error.Message : ""));
+			}
+			else if (this.CheckFile(e.UserState as DownloadObject))
 			{
 				this._downloadedFiles++;
 				this.NextFile();
@@ -417,6 +427,10 @@ namespace Taskulon.UpdaterBlock
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
+			// A second click while a download runs would queue the files again and stop it.
+			if (this._client.IsBusy)
+				return;
+
 			System.Collections.IEnumerator en = this.listViewUpdates.Items.GetEnumerator();
 
 			while (en.MoveNext())

@@ -119,10 +119,10 @@ namespace Taskulon.UpdaterBlock
 				_taskulon = taskulon;
 			}
 
-			[Category("Updater"), Description("The address of the update server's folder that holds updates.xml and the files."), DisplayName("Update Address"), Browsable(true), DefaultValue("http://updates.example/taskulon/files/")]
+			[Category("Updater"), Description("The address of the update server's folder that holds updates.xml and the files."), DisplayName("Update Address"), Browsable(true), DefaultValue("https://updates.example/taskulon/files/")]
 			public string UpdateAddress
 			{
-				get { return _taskulon.GetSetting("Updater", "UpdateAddress", "http://updates.example/taskulon/files/"); }
+				get { return _taskulon.GetSetting("Updater", "UpdateAddress", "https://updates.example/taskulon/files/"); }
 				set { _taskulon.SetSetting("Updater", "UpdateAddress", value); }
 			}
 		}

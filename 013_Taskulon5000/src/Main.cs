@@ -945,10 +945,14 @@ namespace Taskulon5000
 			LoadDataBase();
 			LoadPlugins();
 			// The upgrade notice appears once, for users who already have a file but no stored
-			// version. Saving the version stops it from showing again.
+			// version. Saving the version stops it from showing again; a fresh install stores it
+			// without the notice, so its first saved file brings none.
 			if(_prefrences.LastOpenFile != "" && _prefrences.LastVersion == "") {
 				_prefrences.LastVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 				MessageBox.Show("This new version of Taskulon5000 has changed the way sort values are used.  To avoid complications, please right click in the Tree View and select one of the sort options on any file that was saved prior to this release.  This is the last time you will see this notice.", "Taskulon5000 New Version Notice");
+			}
+			else if(_prefrences.LastVersion == "") {
+				_prefrences.LastVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 			}
 		}
 
@@ -1010,8 +1014,8 @@ namespace Taskulon5000
 			}
 			ArrayList plugins = new ArrayList();
 			// Every DLL in Plugins is scanned. Public types that implement IPlugin and have a
-			// no-argument constructor are created. A DLL that fails to load or construct is
-			// skipped without notice.
+			// no-argument constructor are created. A DLL that fails to load or construct, or
+			// whose type is no Plugin, is skipped without notice.
 			foreach(string filename in Directory.GetFiles(path, "*.dll")) {
 				try {
 					Assembly asm = Assembly.LoadFile(filename);
@@ -1020,8 +1024,9 @@ namespace Taskulon5000
 						if(type.GetInterface("Taskulon.PluginInterface.IPlugin") != null) {
 							ConstructorInfo constructor = type.GetConstructor(Type.EmptyTypes);
 							if(constructor != null) {
-								int index = plugins.Add(constructor.Invoke(null));
-								((Plugin)plugins[index]).Version = asm.GetName().Version;
+								Plugin plugin = (Plugin)constructor.Invoke(null);
+								plugin.Version = asm.GetName().Version;
+								plugins.Add(plugin);
 							}
 						}
 					}
@@ -1239,14 +1244,17 @@ namespace Taskulon5000
 				ShowHide();
 				return;
 			}
-			// Window geometry and settings are saved before the tabs are torn down, then the task
-			// list save prompt. Macros stop last, as the save's row changes restart them.
+			// The task list save prompt comes first: a save dialog cancelled without discarding the
+			// changes keeps the program open. Settings are saved after it, so a file chosen in the
+			// save dialog is the last file. Macros stop last, as the save's row changes restart them.
 			SaveWindowProperties();
+			if(_tasksDB.HasChanges() && MessageBox.Show("Would you like to save changes to your task list?", "Taskulon5000 Open List", MessageBoxButtons.YesNo) == DialogResult.Yes && !SaveFile()) {
+				e.Cancel = true;
+				_shouldClose = false;
+				return;
+			}
 			SaveSettings();
 			KillTabs();
-			if(_tasksDB.HasChanges() && MessageBox.Show("Would you like to save changes to your task list?", "Taskulon5000 Open List", MessageBoxButtons.YesNo) == DialogResult.Yes) {
-				SaveFile();
-			}
 			KillMacros();
 		}
 

@@ -222,9 +222,11 @@ namespace Taskulon5000
                 this.nShowEvents = (int)10;
                 this.nIncrementShow = (int)this._fullHeight;
             }
-            // Only a visible form starts the slide-out. A call during the slide-in is ignored.
+            // A visible form starts the slide-out, and so does one still sliding in, which turns
+            // back from where it is.
             switch (_formState)
             {
+                case WhiteFormStates.appearing:
                 case WhiteFormStates.visible:
                     this._formState = WhiteFormStates.disappearing;
                     _timer.Interval = (int)nShowEvents;
@@ -425,6 +427,7 @@ namespace Taskulon5000
             {
                 EditPriorities ep = new EditPriorities(((Tasks)DBRow.Table.DataSet).Priority);
                 ep.ShowDialog();
+                ep.Dispose();
                 // The editor may add or rename priorities, so the list is rebuilt from the
                 // dataset.
                 this.PopulateForm();
@@ -570,12 +573,13 @@ namespace Taskulon5000
                 ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, 3);
             }
 
-            interruption.Close();
+            interruption.Dispose();
         }
         private void toolStripButton_History_Click(object sender, EventArgs e)
         {
             frmEditHistory eH = new frmEditHistory(_dbRow);
             eH.ShowDialog();
+            eH.Dispose();
         }
 
         private void toolStripButton_Private_CheckedChanged(object sender, EventArgs e)
