@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using RalneTor.Common;
 using RalneTor.Notification;
@@ -27,6 +28,33 @@ namespace Taskulon.Tests
 				Assert.Equal(1, form.GetWindowVisibleState(form.Handle, 0, 0));
 				form.Hide();
 				Assert.Equal(0, form.GetWindowVisibleState(form.Handle, 0, 0));
+			}
+		}
+
+		[Fact]
+		public void SimpleFormKeepsItsMinimumWidthAtTheDraggedRightEdge()
+		{
+			using (RalneTor.SimpleForm.Form form = new RalneTor.SimpleForm.Form())
+			{
+				form.SideOfSize = RalneTor.SimpleForm.Form.SizeSide.TOP;
+				form.MinSizeEX = new Size(200, 0);
+				IntPtr sizing = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(RECT)));
+				Marshal.StructureToPtr(new RECT { left = 100, top = 0, right = 150, bottom = 100 }, sizing, false);
+				typeof(RalneTor.SimpleForm.Form).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+					.Invoke(form, new object[] { Message.Create(IntPtr.Zero, User32.WM_SIZING, (IntPtr)User32.WMSZ_RIGHT, sizing) });
+				RECT rect = (RECT)Marshal.PtrToStructure(sizing, typeof(RECT));
+				Marshal.FreeHGlobal(sizing);
+				Assert.Equal(new[] { 100, 300 }, new[] { rect.left, rect.right });
+			}
+		}
+
+		[Fact]
+		public void PasswordEditorMakesAValueWhereThereWasNone()
+		{
+			using (new Dialogs(f => { ((RalneTor.PasswordInput.PasswordInput)f).textBox1.Text = "secret"; f.DialogResult = DialogResult.OK; }))
+			{
+				object made = new RalneTor.PasswordInput.PasswordString.PasswordEditor().EditValue(null, new System.ComponentModel.Design.ServiceContainer(), null);
+				Assert.Equal("secret", ((RalneTor.PasswordInput.PasswordString)made).Password);
 			}
 		}
 

@@ -83,6 +83,23 @@ namespace Taskulon.Tests
 		}
 
 		[Fact]
+		public void LeavesItsMutexFreeOnceThePidHasExited()
+		{
+			Process sleeper = Process.Start(new ProcessStartInfo("sleep", "1") { UseShellExecute = false });
+			System.Reflection.MethodInfo main = System.Reflection.Assembly.LoadFrom(Path.Combine(Helpers.Bin, "RalneTor.WaitForExit.exe"))
+				.GetType("RalneTor.WaitForExit.Program").GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			main.Invoke(null, new object[] { new[] { sleeper.Id.ToString() } });
+			using (System.Threading.Mutex mutex = new System.Threading.Mutex(false, "WaitApplication_" + sleeper.Id))
+			{
+				bool free = false;
+				System.Threading.Thread other = new System.Threading.Thread(() => { free = mutex.WaitOne(0); if (free) mutex.ReleaseMutex(); });
+				other.Start();
+				other.Join();
+				Assert.True(free);
+			}
+		}
+
+		[Fact]
 		public void UnzipsEveryZipIntoTheCurrentFolderAndStartsTheProgram()
 		{
 			string folder = Helpers.TempDir(), work = Helpers.TempDir();

@@ -187,7 +187,8 @@ namespace RalneTor.IconMenuItem
 					{
 						// Disabled icons are drawn greyed over the current background colour, so
 						// sb must still hold that colour here.
-						System.Windows.Forms.ControlPaint.DrawImageDisabled(e.Graphics, _icon.ToBitmap(), e.Bounds.Left + 3, e.Bounds.Top + 3, sb.Color);
+						using (Bitmap bitmap = _icon.ToBitmap())
+							System.Windows.Forms.ControlPaint.DrawImageDisabled(e.Graphics, bitmap, e.Bounds.Left + 3, e.Bounds.Top + 3, sb.Color);
 					}
 				}
 				//since there's no text, draw in the center
@@ -201,7 +202,8 @@ namespace RalneTor.IconMenuItem
 					}
 					else
 					{
-						System.Windows.Forms.ControlPaint.DrawImageDisabled(e.Graphics, _icon.ToBitmap(), e.Bounds.Left + (e.Bounds.Width - _icon.Width) / 2, e.Bounds.Top + 3, sb.Color);
+						using (Bitmap bitmap = _icon.ToBitmap())
+							System.Windows.Forms.ControlPaint.DrawImageDisabled(e.Graphics, bitmap, e.Bounds.Left + (e.Bounds.Width - _icon.Width) / 2, e.Bounds.Top + 3, sb.Color);
 					}
 				}
 			}

@@ -53,12 +53,15 @@ namespace RalneTor.PasswordInput
                     {
                         // Set the value of the object to be the text entered in the
                         // textbox.
-                        ((PasswordString)value).Password = input.textBox1.Text;
+                        if (value != null)
+                            ((PasswordString)value).Password = input.textBox1.Text;
                         // The returned object is a new instance holding the typed text with the
-                        // default key.
-                        PasswordString s = new PasswordString(input.textBox1.Text);
+                        // value's key, or the default key where there was no value.
+                        PasswordString s = value == null ? new PasswordString(input.textBox1.Text) : new PasswordString(input.textBox1.Text, ((PasswordString)value)._key);
+                        input.Dispose();
                         return s;
                     }
+                    input.Dispose();
                 }
 
                 // When there is no provider or the dialog is not confirmed, the base editor hands

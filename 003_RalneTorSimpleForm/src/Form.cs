@@ -132,6 +132,16 @@ namespace RalneTor.SimpleForm
 
         #region PrivateMembers
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _borderPen.Dispose();
+                _textBrush.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// The whole border is repainted on every size change because the corner marks and the
         /// close button are positioned from the current size.
@@ -308,8 +318,9 @@ namespace RalneTor.SimpleForm
                         // Points between 5 and 30 pixels from the top report HTCAPTION so the
                         // system drags the window; this overrides an HTTOP result from the edge
                         // checks for y 6 to 14, so the top edge resizes only within the first 5
-                        // pixels.
-                        if (p.Y < 30 && p.Y > 5)
+                        // pixels. Side edges and corners keep their result.
+                        if (p.Y < 30 && p.Y > 5 && m.Result != (IntPtr) User32.HTLEFT && m.Result != (IntPtr) User32.HTRIGHT
+                            && m.Result != (IntPtr) User32.HTTOPLEFT && m.Result != (IntPtr) User32.HTTOPRIGHT)
                         {
                             m.Result = (IntPtr) User32.HTCAPTION;
                             MouseOverClose(false);
@@ -343,14 +354,15 @@ namespace RalneTor.SimpleForm
                     if (sizingRect.right - sizingRect.left < _minSizeEX.Width
                     || sizingRect.bottom - sizingRect.top < _minSizeEX.Height)
                     {
-                        // Width is clamped by moving the edge opposite the fixed one: RIGHT keeps
-                        // left fixed and pushes right, every other side keeps right fixed and
-                        // pulls left. Example: left 100, right 150, minimum width 200 on a LEFT
-                        // form gives left = 150 - 200 = -50.
+                        // Width is clamped by moving the edge opposite the fixed one: RIGHT, or a
+                        // right edge being dragged (taken from WParam), keeps left fixed and pushes
+                        // right, every other side keeps right fixed and pulls left. Example: left
+                        // 100, right 150, minimum width 200 on a LEFT form gives left = 150 - 200 = -50.
                         if (sizingRect.right - sizingRect.left < _minSizeEX.Width)
                         {
                                                         
-                            if (_sizeSide == SizeSide.RIGHT)
+                            if (_sizeSide == SizeSide.RIGHT || m.WParam.ToInt32() == User32.WMSZ_RIGHT
+                                || m.WParam.ToInt32() == User32.WMSZ_TOPRIGHT || m.WParam.ToInt32() == User32.WMSZ_BOTTOMRIGHT)
                             {
                                 sizingRect.right = sizingRect.left + _minSizeEX.Width;
                             }

@@ -20,7 +20,7 @@ namespace RalneTor.WaitForExit
 				Process waitFor = null;
 				int      id     = Int32.Parse(args[0]);
 
-				var mutex = new Mutex(true, string.Format(CultureInfo.InvariantCulture, "WaitApplication_{0}", id));
+				var mutex = new Mutex(false, string.Format(CultureInfo.InvariantCulture, "WaitApplication_{0}", id));
 				mutex.WaitOne();
 
 				try
@@ -29,6 +29,7 @@ namespace RalneTor.WaitForExit
 				}
 				catch
 				{
+					mutex.ReleaseMutex();
 					return;
 				}
 

@@ -25,6 +25,8 @@ namespace RalneTor.Common
 		public const int HTBOTTOMRIGHT = 17;
 		public const int HTCLOSE = 20;
 
+		public const int WMSZ_RIGHT = 2;
+		public const int WMSZ_TOPRIGHT = 5;
 		public const int WMSZ_BOTTOM = 6;
 		public const int WMSZ_BOTTOMLEFT = 7;
 		public const int WMSZ_BOTTOMRIGHT = 8;
