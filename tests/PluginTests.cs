@@ -24,6 +24,10 @@ namespace Taskulon.Tests
 			IPlugin plugin = main.Plugins.Single(p => p.Title == "Notifications");
 			main.SetSetting("Notifications", "TimePrior", "00:00:01");
 			DateTime now = DateTime.Now;
+			// A task due in 40 days is beyond the longest single wait: the worker waits on.
+			main.TasksDB.TaskList.AddTaskListRow("far", 4, now, "Far off", "", null, now.AddDays(40), false, false, false, 2, 0f, false);
+			Helpers.Pump(() => false, 300);
+			Assert.True(Helpers.Field<Thread>(plugin, "_notifyThread").IsAlive);
 			main.TasksDB.TaskList.AddTaskListRow("done", 0, now, "Already done", "", null, now.AddSeconds(3), true, false, false, 2, 0f, false);
 			main.TasksDB.TaskList.AddTaskListRow("due", 1, now, "Pay the rent", "", null, now.AddSeconds(3), false, false, false, 2, 0f, false);
 
@@ -136,6 +140,11 @@ namespace Taskulon.Tests
 				Assert.Equal(new[] { "Taskulon5000" }, dialogs);
 				Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(root, "no")));
 				Assert.Equal(new[] { "site" }, System.IO.Directory.GetDirectories(root).Select(System.IO.Path.GetFileName));
+
+				// A folder given relative to the login folder gets its images and pages too.
+				Publish(main, "rel", port, dialogs);
+				Assert.True(System.IO.File.Exists(System.IO.Path.Combine(root, "rel", "images", "01.gif")));
+				Assert.True(System.IO.File.Exists(System.IO.Path.Combine(root, "rel", "items", "p1.html")));
 				MainTests.Exit(main);
 			}
 			finally

@@ -99,6 +99,12 @@ namespace Taskulon.Tests
 			Helpers.Click(main, "menu_File_Save");
 			Menu(null, "contextMenu_New");
 			Assert.True(tree.Nodes[3].IsVisible);
+
+			// A row deleted outside the tree, saved or new, takes its node along.
+			Row("b").Delete();
+			((Tasks.TaskListRow)tree.Nodes[3].Tag).Delete();
+			Helpers.Pump(() => false, 100);
+			Assert.Equal(new[] { "Charlie", "New Task" }, Titles(tree.Nodes));
 			MainTests.Exit(main);
 		}
 

@@ -35,10 +35,13 @@ namespace Taskulon.Notifications {
 			// thread starts. The empty title and description also stop any pop-up from showing.
 			NotifyObject notify = new NotifyObject(TimeSpan.Parse("00:10:00"), "", "");
 			while (KEEP_RUNNING) {
-				bool signaled = autoEvent.WaitOne(notify.Time, false);
+				// A wait is at most Int32.MaxValue milliseconds (about 24.8 days); a longer one waits
+				// that long and shows nothing, and the next round waits for the rest.
+				bool capped = notify.Time.TotalMilliseconds > Int32.MaxValue;
+				bool signaled = autoEvent.WaitOne(capped ? TimeSpan.FromMilliseconds(Int32.MaxValue) : notify.Time, false);
 				// A pulse returns true, so restarts and stops skip the pop-up. A pop-up shows only
 				// when the full wait ran out.
-				if (!signaled && notify.Title != "" && notify.Desc != "") {
+				if (!signaled && !capped && notify.Title != "" && notify.Desc != "") {
 					ShowNotifyEventArgs e = new ShowNotifyEventArgs(notify.Title, new Rectangle(100, 4, 120, 20), notify.Desc, new Rectangle(78, 26, 166, 48), 50, 5000, 50, false, Taskulon.Notifications.Resources.PopupNotification, Taskulon.Notifications.Resources.PopupNotification.GetPixel(0, 0));
 					OnShowNotify(e);
 				}

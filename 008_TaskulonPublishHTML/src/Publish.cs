@@ -246,7 +246,7 @@ namespace Taskulon.PublishHTML
 			mySw.WriteLine(@"#lvl A { text-decoration: none; color: #000; }");
 			mySw.WriteLine(@"#lvl A:hover { text-decoration: underline; color: #F00; }");
 			mySw.WriteLine(@"#title { margin: 0 0 0 0; padding: 5;  background-color: #FFF0F0; ");
-			mySw.WriteLine(@"width: 100%, font-size: 16px; line-height: 18px;color: #000; }");
+			mySw.WriteLine(@"width: 100%; font-size: 16px; line-height: 18px;color: #000; }");
 			mySw.WriteLine(@"#tablea { margin: 0 0 0 0; padding: 0;  background-color: #FFFFFF; color: #000; }");
 			mySw.WriteLine(@"#tableb { margin: 0 0 0 0; padding: 0;  background-color: #F0F0F0; color: #000; }");
 			mySw.WriteLine(@"</style>");
@@ -359,7 +359,9 @@ namespace Taskulon.PublishHTML
 						_uploadProgress.Refresh();
 					}
 
-					ret = client.SendCMD(@"CWD " + prefrences.DirectoryPath + @"/images");
+					// The folders are entered from the one just entered, so a relative DirectoryPath
+					// reaches them too.
+					ret = client.SendCMD(@"CWD images");
 					_uploadProgress.label_statusText.Text = "Uploading Images";
 
 					_uploadProgress.progressBar1.Maximum = Directory.GetFiles(FolderName + @"\images","*.*",SearchOption.TopDirectoryOnly).Length;
@@ -372,7 +374,7 @@ namespace Taskulon.PublishHTML
 						_uploadProgress.Refresh();
 					}
 
-					ret = client.SendCMD(@"CWD " + prefrences.DirectoryPath + @"/items");
+					ret = client.SendCMD(@"CWD ../items");
 					_uploadProgress.label_statusText.Text = "Uploading Task HTML Pages";
 
 					_uploadProgress.progressBar1.Maximum = Directory.GetFiles(FolderName + @"\items","*.*",SearchOption.TopDirectoryOnly).GetLength(0);

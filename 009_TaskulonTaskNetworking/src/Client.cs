@@ -84,7 +84,7 @@ namespace Taskulon.TaskNetworking
 
             //Make our connection
 			int waitTime = 5 * 60 * 1000;
-			FTPClient myClient;
+			FTPClient myClient = null;
 			try
 			{
 				myClient = new FTPClient(_prefrences.Host, _prefrences.Port, 5000);
@@ -94,8 +94,10 @@ namespace Taskulon.TaskNetworking
 			}
 			catch(Exception exp)
 			{
-				// The connection failed, so there is no client to quit. The longer delay is
-				// returned instead.
+				// A client that connected but could not log in is quit; a failed connection left
+				// none. The longer delay is returned instead.
+				if (myClient != null)
+					try { myClient.SendQUIT(); } catch(Exception) {}
 				MessageBox.Show(exp.Message + System.Environment.NewLine + System.Environment.NewLine + "Waiting 20 minutes before re-attempts are made...", "Taskulon5000 ServerClient Plugin");
 				return (20*60*1000);
 			}
@@ -221,154 +223,161 @@ namespace Taskulon.TaskNetworking
 				// With a null resolver, external DTDs and entities named in the server file are
 				// not fetched.
 				sReader.XmlResolver = null;
-				sReader.MoveToContent();
-				string u_sUSER = "";
-				string u_sid = "nodeID"; //For some reason, "id" wont work
-				DateTime u_dDate = DateTime.Now;
-				string u_sTitle = "";
-				string u_sDesc = "";
-				DateTime u_dDueBy = System.DateTime.Now;
-				byte u_bEstHours = 0;
-				byte u_bPriority = 0;
-				bool u_bComplete = false;
-
-				while (sReader.Read())
+				// A file that breaks off partway keeps the tasks read before the break: the reader
+				// is closed and they are reported back below.
+				try
 				{
-					// Every field is reset at the start of each Task element, so a value missing
-					// from one task does not carry over from the previous one.
-					if (sReader.Name == "Task" && sReader.NodeType == XmlNodeType.Element)
-					{
-						//Start a new task
-						u_sUSER = "";
-						u_sid = "nodeID"; //For some reason, "id" wont work
-						u_dDate = DateTime.Now;
-						u_sTitle = "";
-						u_sDesc = "";
-						u_dDueBy = System.DateTime.Now;
-						u_bEstHours = 0;
-						u_bPriority = 0;
-						u_bComplete = false;
-					}
-					else if (sReader.Name == "USER")
-					{
-						u_sUSER = sReader.ReadString();
-					}
-					else if (sReader.Name == "ID")
-					{
-						u_sid = sReader.ReadString();
-					}
-					else if (sReader.Name == "DATE")
-					{
-						try
-						{
-							// A DATE, DUEBY, ESTHOURS, PRIORITY or COMPLETE value that fails to
-							// parse keeps its default. ESTHOURS and PRIORITY must fit in a byte
-							// (0-255).
-							u_dDate = DateTime.Parse(sReader.ReadString());
-						}
-						catch(Exception){}
-					}
-					else if (sReader.Name == "TITLE")
-					{
-						u_sTitle = sReader.ReadString();
-					}
-					else if (sReader.Name == "DESC")
-					{
-						u_sDesc = sReader.ReadString();
-					}
-					else if (sReader.Name == "DUEBY")
-					{
-						try
-						{
-							u_dDueBy = DateTime.Parse(sReader.ReadString());
-						}
-						catch(Exception){}
-					}
-					else if (sReader.Name == "ESTHOURS")
-					{
-						try
-						{
-							u_bEstHours = byte.Parse(sReader.ReadString());
-						}
-						catch(Exception){}
-					}
-					else if (sReader.Name == "PRIORITY")
-					{
-						try
-						{
-							u_bPriority = byte.Parse(sReader.ReadString());
-						}
-						catch(Exception){}
-					}
-					else if (sReader.Name == "COMPLETE")
-					{
-						try
-						{
-							u_bComplete = bool.Parse(sReader.ReadString());
-						}
-						catch(Exception){}
-					}
-                    else if (sReader.Name == "Task" && sReader.NodeType == XmlNodeType.EndElement)
-					{
-						/***Add a task***/
+					sReader.MoveToContent();
+					string u_sUSER = "";
+					string u_sid = "nodeID"; //For some reason, "id" wont work
+					DateTime u_dDate = DateTime.Now;
+					string u_sTitle = "";
+					string u_sDesc = "";
+					DateTime u_dDueBy = System.DateTime.Now;
+					byte u_bEstHours = 0;
+					byte u_bPriority = 0;
+					bool u_bComplete = false;
 
-						Tasks.PriorityRow connectedColor = null;
-						// Incoming priority 1 maps to the first Priority row and 2 to the last.
-						// Any other value uses the row marked Default. If no row is marked
-						// Default, connectedColor stays null.
-						if (u_bPriority==1)
-                        {
-                            //highest priority
-							connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[0];
-                        }
-						else if (u_bPriority == 2)
-                        {
-                            //lowest priority
-							connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[_taskulon.TasksDB.Priority.Rows.Count - 1];
-                        }
-						else
-						{   // acceptable priority used as default priority
-							foreach (Tasks.PriorityRow row in _taskulon.TasksDB.Priority.Select("Default=True"))
-							{//Only one result anyway
-								connectedColor = row;
-								break;
+					while (sReader.Read())
+					{
+						// Every field is reset at the start of each Task element, so a value missing
+						// from one task does not carry over from the previous one.
+						if (sReader.Name == "Task" && sReader.NodeType == XmlNodeType.Element)
+						{
+							//Start a new task
+							u_sUSER = "";
+							u_sid = "nodeID"; //For some reason, "id" wont work
+							u_dDate = DateTime.Now;
+							u_sTitle = "";
+							u_sDesc = "";
+							u_dDueBy = System.DateTime.Now;
+							u_bEstHours = 0;
+							u_bPriority = 0;
+							u_bComplete = false;
+						}
+						else if (sReader.Name == "USER")
+						{
+							u_sUSER = sReader.ReadString();
+						}
+						else if (sReader.Name == "ID")
+						{
+							u_sid = sReader.ReadString();
+						}
+						else if (sReader.Name == "DATE")
+						{
+							try
+							{
+								// A DATE, DUEBY, ESTHOURS, PRIORITY or COMPLETE value that fails to
+								// parse keeps its default. ESTHOURS and PRIORITY must fit in a byte
+								// (0-255).
+								u_dDate = DateTime.Parse(sReader.ReadString());
 							}
+							catch(Exception){}
 						}
+						else if (sReader.Name == "TITLE")
+						{
+							u_sTitle = sReader.ReadString();
+						}
+						else if (sReader.Name == "DESC")
+						{
+							u_sDesc = sReader.ReadString();
+						}
+						else if (sReader.Name == "DUEBY")
+						{
+							try
+							{
+								u_dDueBy = DateTime.Parse(sReader.ReadString());
+							}
+							catch(Exception){}
+						}
+						else if (sReader.Name == "ESTHOURS")
+						{
+							try
+							{
+								u_bEstHours = byte.Parse(sReader.ReadString());
+							}
+							catch(Exception){}
+						}
+						else if (sReader.Name == "PRIORITY")
+						{
+							try
+							{
+								u_bPriority = byte.Parse(sReader.ReadString());
+							}
+							catch(Exception){}
+						}
+						else if (sReader.Name == "COMPLETE")
+						{
+							try
+							{
+								u_bComplete = bool.Parse(sReader.ReadString());
+							}
+							catch(Exception){}
+						}
+	                    else if (sReader.Name == "Task" && sReader.NodeType == XmlNodeType.EndElement)
+						{
+							/***Add a task***/
 
-						//Add the tasklist item
-						bool sucess = false;
-						try
-						{
-							_taskulon.TasksDB.TaskList.AddTaskListRow(u_sid,
-								_taskulon.TasksDB.TaskList.Select("ParentNodeID is null").Length,
-								u_dDate,
-								u_sTitle,
-								u_sDesc + Environment.NewLine + "[DOWNLOADED DETAILS]" + Environment.NewLine + "[FROM]" + u_sUSER,
-								connectedColor,
-								u_dDueBy,
-								u_bComplete,
-								false,
-								false,
-								(byte)TaskPriority.Normal,
-								u_bEstHours,
-								true);
-							// Only rows that were added without an exception are counted and
-							// reported back to the server.
-							sucess = true;	
-						}
-						catch(Exception)
-						{
-						}
+							Tasks.PriorityRow connectedColor = null;
+							// Incoming priority 1 maps to the first Priority row and 2 to the last.
+							// Any other value uses the row marked Default. If no row is marked
+							// Default, connectedColor stays null.
+							if (u_bPriority==1)
+	                        {
+	                            //highest priority
+								connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[0];
+	                        }
+							else if (u_bPriority == 2)
+	                        {
+	                            //lowest priority
+								connectedColor = (Tasks.PriorityRow)_taskulon.TasksDB.Priority.Rows[_taskulon.TasksDB.Priority.Rows.Count - 1];
+	                        }
+							else
+							{   // acceptable priority used as default priority
+								foreach (Tasks.PriorityRow row in _taskulon.TasksDB.Priority.Select("Default=True"))
+								{//Only one result anyway
+									connectedColor = row;
+									break;
+								}
+							}
 
-						//Add sucessful items to string
-						if (sucess)
-						{
-							returnCount++;
-							downloadedIDs.Add(u_sid);
+							//Add the tasklist item
+							bool sucess = false;
+							try
+							{
+								_taskulon.TasksDB.TaskList.AddTaskListRow(u_sid,
+									_taskulon.TasksDB.TaskList.Select("ParentNodeID is null").Length,
+									u_dDate,
+									u_sTitle,
+									u_sDesc + Environment.NewLine + "[DOWNLOADED DETAILS]" + Environment.NewLine + "[FROM]" + u_sUSER,
+									connectedColor,
+									u_dDueBy,
+									u_bComplete,
+									false,
+									false,
+									(byte)TaskPriority.Normal,
+									u_bEstHours,
+									true);
+								// Only rows that were added without an exception are counted and
+								// reported back to the server.
+								sucess = true;	
+							}
+							catch(Exception)
+							{
+							}
+
+							//Add sucessful items to string
+							if (sucess)
+							{
+								returnCount++;
+								downloadedIDs.Add(u_sid);
+							}
+							/***End add a task***/
 						}
-						/***End add a task***/
 					}
 				}
+				catch(XmlException)
+				{}
 
 				// Cleanup
 				try

@@ -351,20 +351,20 @@ namespace Taskulon.TreeViewer
                         {
                             _selectByMouse = SelectByMouse.RIGHT;
                             treeView.SelectedNode = nd;
+                        }
 
-                            TreeNode dragNode = (TreeNode)e.Data.GetData(PForm.NodeObjectName);
-                            // Hovering over the dragged node or any of its descendants refuses the
-                            // drop.
-                            while (nd != null)
+                        TreeNode dragNode = (TreeNode)e.Data.GetData(PForm.NodeObjectName);
+                        // Hovering over the dragged node or any of its descendants refuses the
+                        // drop, on every drag-over event.
+                        while (nd != null)
+                        {
+                            if (nd == dragNode)
                             {
-                                if (nd == dragNode)
-                                {
-                                    e.Effect = DragDropEffects.None;
-                                    return;
-                                }
-                                else
-                                    nd = nd.Parent;
+                                e.Effect = DragDropEffects.None;
+                                return;
                             }
+                            else
+                                nd = nd.Parent;
                         }
                         e.Effect = DragDropEffects.Move;
                     }
@@ -884,11 +884,11 @@ namespace Taskulon.TreeViewer
             {
                 try
                 {
-                    System.Collections.IEnumerator rc = treeViewEX1.Nodes.Find(e.Row.NodeID, true).GetEnumerator();
-                    while (rc.MoveNext()) {
-                        TreeNode n = rc.Current as TreeNode;
+                    // The row is deleted by now and its NodeID can no longer be read, so its node
+                    // is found by the row it holds.
+                    TreeNode n = NodeOfRow(treeViewEX1.Nodes, e.Row);
+                    if (n != null)
                         n.Remove();
-                    }
                 }
                 catch(Exception)
                 {
@@ -1015,6 +1015,20 @@ namespace Taskulon.TreeViewer
 
         private bool _hasBeenActivated = false;
         private bool _isLoading = false;
+
+        /// <summary>
+        /// The node among nodes and their children whose Tag is row, or null.
+        /// </summary>
+        private TreeNode NodeOfRow(TreeNodeCollection nodes, TaskListRow row)
+        {
+            foreach (TreeNode n in nodes)
+            {
+                TreeNode found = n.Tag == row ? n : NodeOfRow(n.Nodes, row);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
 
         /// <summary>
         /// Sets each sibling's SortOrder to its node's index, the match the row-changed handler

@@ -174,10 +174,10 @@ namespace Taskulon.TreeViewer
 
             Graphics g = Graphics.FromHdc(nmtvcd.nmcd.hdc);
             b.Color = BackColor;
-            Rectangle r = Bounds;
+            Rectangle r = ClientRectangle;
             
-            g.FillRectangle(b, this.Bounds);
-            r = Bounds;
+            g.FillRectangle(b, this.ClientRectangle);
+            r = ClientRectangle;
             r.Size = new Size(140, 200);
             r.X = 12;
             g.DrawString("You currently have zero tasks in your task list." + Environment.NewLine + Environment.NewLine + "Right click anywhere in this area to add a new task to your task list.", Font, SystemBrushes.GrayText, r);
@@ -213,7 +213,7 @@ namespace Taskulon.TreeViewer
             
             DrawLines(g, r, nmtvcd.iLevel, n);
             DrawBox(g, r, n);
-            DrawText(g, r, n, (nmtvcd.nmcd.uItemState == CDIS_HOT));
+            DrawText(g, r, n, ((nmtvcd.nmcd.uItemState & CDIS_HOT) != 0));
 
             // Icons are placed left to right after the title; each drawer moves indent past what
             // it drew, so this call order is the on-screen order.
@@ -495,8 +495,8 @@ namespace Taskulon.TreeViewer
 
         private void DrawText(Graphics g, Rectangle r, TreeNode n, bool isHot)
         {
-            // This clone is replaced below without being disposed; only the font made on the next
-            // line is disposed at the end.
+            // This clone is disposed where it is replaced below; the font made then is disposed at
+            // the end.
             Font f = (Font) Font.Clone();
             FontStyle fs = Font.Style;
 
@@ -513,6 +513,7 @@ namespace Taskulon.TreeViewer
                 b.Color = SystemColors.GrayText;
             }
             
+            f.Dispose();
             f = new Font(Font.FontFamily, Font.Size, fs);
             if(n.Tag != null)
             { 
