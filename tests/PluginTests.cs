@@ -140,6 +140,9 @@ namespace Taskulon.Tests
 				Assert.Equal(new[] { "Taskulon5000" }, dialogs);
 				Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(root, "no")));
 				Assert.Equal(new[] { "site" }, System.IO.Directory.GetDirectories(root).Select(System.IO.Path.GetFileName));
+				// No server at all is reported too, and the program goes on.
+				Publish(main, "/site", Helpers.FreePort(), dialogs);
+				Assert.Equal(new[] { "Taskulon5000", "Taskulon5000 Error" }, dialogs);
 
 				// A folder given relative to the login folder gets its images and pages too.
 				Publish(main, "rel", port, dialogs);

@@ -313,14 +313,15 @@ namespace Taskulon.PublishHTML
 
 			_uploadProgress.Refresh();
 			
-			RalneTor.FTP.FTPClient client = new RalneTor.FTP.FTPClient(prefrences.Host,prefrences.Port,5000);
+			RalneTor.FTP.FTPClient client = null;
 
 			bool hasError=false;
 
-			// A failed login is reported and skips every transfer, but the window is still closed
-			// and QUIT is still attempted.
+			// A failed connection or login is reported and skips every transfer, but the window is
+			// still closed and QUIT is still attempted.
 			try
 			{
+				client = new RalneTor.FTP.FTPClient(prefrences.Host,prefrences.Port,5000);
 				client.Login(prefrences.UserName,prefrences.Password.Password);
 				client.TransferMode = TransferMode.BINARY;
 			}catch(Exception ex)
@@ -394,8 +395,8 @@ namespace Taskulon.PublishHTML
 			_uploadProgress.Close();
 			_uploadProgress.Dispose();
 
-			// QUIT failures are swallowed, so an already-dropped connection does not turn a
-			// finished upload into an error.
+			// QUIT failures are swallowed, so an already-dropped connection (or one never made)
+			// does not turn a finished upload into an error.
 			try
 			{
 				client.SendQUIT();
