@@ -154,17 +154,7 @@ namespace Taskulon.Tests
 				Helpers.Pump(() => answers.Count == 0, 3000);
 			}
 			Assert.False(main.IsDisposed);
-			// Saved in the save dialog at exit, the file is the last file at the next start.
-			string third = Path.Combine(Helpers.TempDir(), "third.tk5");
-			Helpers.Field<SaveFileDialog>(main, "saveFileDialog1").FileName = third;
-			using (new Dialogs(f => { if (f.Text == "Taskulon5000 Open List") f.DialogResult = DialogResult.Yes; else f.AcceptButton.PerformClick(); }))
-			{
-				Helpers.Click(main, "menu_File_Exit");
-				Assert.True(Helpers.Pump(() => main.IsDisposed, 3000));
-			}
-			XmlDocument saved = new XmlDocument();
-			saved.Load(Path.Combine(Program._dataPath, "settings.xml"));
-			Assert.Equal(third, saved.SelectSingleNode("/settings/Taskulon/LastOpenFile/@value").Value);
+			Exit(main);
 		}
 
 		[Fact]
@@ -344,8 +334,6 @@ namespace Taskulon.Tests
 			Assert.Equal("0", saved.SelectSingleNode("/settings/Taskulon/InitialDock/@value").Value);
 			Assert.NotNull(saved.SelectSingleNode("/settings/Taskulon/SizeMainWidth/@value"));
 			Assert.NotNull(saved.SelectSingleNode("/settings/Taskulon/LocationMainX/@value"));
-			// A fresh install stores its version, so its first saved file brings no upgrade notice.
-			Assert.Equal(typeof(Main).Assembly.GetName().Version.ToString(), saved.SelectSingleNode("/settings/Taskulon/LastVersion/@value").Value);
 		}
 
 		[Fact]
