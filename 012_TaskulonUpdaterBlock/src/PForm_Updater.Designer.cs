@@ -334,30 +334,23 @@ namespace Taskulon.UpdaterBlock
 
 		private void _client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
 		{
-			// A download that failed or was cancelled is said as such, and what it left goes.
-			if (e.Error != null || e.Cancelled)
-			{
-				System.IO.File.Delete(System.IO.Path.GetFullPath("temp\\" + ((DownloadObject)e.UserState).URI));
-				this._downloadedFiles = 0;
-				this._fileStack.Clear();
-
-				System.Windows.Forms.MessageBox.Show(
-					"Problem Downloading Files... Try again later" + (e.Error != null ? System.Environment.NewLine + System.Environment.NewLine + e.Error.Message : ""));
-			}
-			else if (this.CheckFile(e.UserState as DownloadObject))
+			bool failed = e.Error != null || e.Cancelled;
+			if (!failed && this.CheckFile(e.UserState as DownloadObject))
 			{
 				this._downloadedFiles++;
 				this.NextFile();
 			}
 			else
 			{
-				// The refused file goes, or the next hand-over would unpack it from temp\ too.
+				// The refused file goes, or the next hand-over would unpack it from temp\ too. A
+				// download that failed or was cancelled is said as such, not as a failed check.
 				System.IO.File.Delete(System.IO.Path.GetFullPath("temp\\" + ((DownloadObject)e.UserState).URI));
 				this._downloadedFiles = 0;
 				this._fileStack.Clear();
 
-				System.Windows.Forms.MessageBox.Show(
-					"Downloaded file security check failed!  Please contact Fernhill Labs support.");
+				System.Windows.Forms.MessageBox.Show(failed
+					? "Problem Downloading Files... Try again later" + (e.Error != null ? System.Environment.NewLine + System.Environment.NewLine + e.Error.Message : "")
+					: "Downloaded file security check failed!  Please contact Fernhill Labs support.");
 			}
 		}
 
