@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using System.ComponentModel;
-using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
 

@@ -159,14 +159,14 @@ namespace Taskulon5000
                 // positive. For example, time 75 and a height of 265 give num = 7, a 10 ms
                 // interval and 265 / 7 = 37 px per tick. The step size comes from the height even
                 // though the width is what animates.
-                int num = Math.Min((int)(nTimeToShow / 10), _fullHeight);
-                nShowEvents = (int)(nTimeToShow / num);
-                nIncrementShow = (int)(_fullHeight / num);
+                int num = Math.Min(nTimeToShow / 10, _fullHeight);
+                nShowEvents = nTimeToShow / num;
+                nIncrementShow = _fullHeight / num;
             }
             else
             {
-                nShowEvents = (int)10;
-                nIncrementShow = (int)_fullHeight;
+                nShowEvents = 10;
+                nIncrementShow = _fullHeight;
             }
 
             // Only a hidden form starts the slide-in. A call while visible or disappearing
@@ -182,17 +182,17 @@ namespace Taskulon5000
                         // The form starts at zero width on the sidebar's outer edge. On the right
                         // side it starts at the sidebar's left edge, and each tick moves Left back
                         // as it widens.
-                        this.SetBounds((int)(_taskulonWindow.right), (int)(_taskulonWindow.top), 0, (int)this._fullHeight);
+                        this.SetBounds(_taskulonWindow.right, _taskulonWindow.top, 0, this._fullHeight);
                     }
                     else
                     {
-                        this.SetBounds((int)(_taskulonWindow.left), (int)(_taskulonWindow.top), 0, (int)this._fullHeight);
+                        this.SetBounds(_taskulonWindow.left, _taskulonWindow.top, 0, this._fullHeight);
                     }
-                    _timer.Interval = (int)nShowEvents;
+                    _timer.Interval = nShowEvents;
                     _timer.Start();
                     // The form is shown without activation. Focus is taken only at the end of the
                     // slide, and only if StealFocus is set.
-                    RalneTor.Common.User32.ShowWindow(this.Handle, (short)RalneTor.Common.WindowState.SW_SHOWNOACTIVATE);
+                    RalneTor.Common.User32.ShowWindow(this.Handle, (int)RalneTor.Common.WindowState.SW_SHOWNOACTIVATE);
                     break;
                 case WhiteFormStates.appearing:
                     //hmm already doing it?
@@ -213,14 +213,14 @@ namespace Taskulon5000
             int num;
             if (this.nTimeToShow > 10)
             {
-                num = Math.Min((int)(this.nTimeToShow / 10), this._fullHeight);
-                this.nShowEvents = (int)(this.nTimeToShow / num);
-                this.nIncrementShow = (int)(this._fullHeight / num);
+                num = Math.Min(this.nTimeToShow / 10, this._fullHeight);
+                this.nShowEvents = this.nTimeToShow / num;
+                this.nIncrementShow = this._fullHeight / num;
             }
             else
             {
-                this.nShowEvents = (int)10;
-                this.nIncrementShow = (int)this._fullHeight;
+                this.nShowEvents = 10;
+                this.nIncrementShow = this._fullHeight;
             }
             // A visible form starts the slide-out, and so does one still sliding in, which turns
             // back from where it is.
@@ -229,7 +229,7 @@ namespace Taskulon5000
                 case WhiteFormStates.appearing:
                 case WhiteFormStates.visible:
                     this._formState = WhiteFormStates.disappearing;
-                    _timer.Interval = (int)nShowEvents;
+                    _timer.Interval = nShowEvents;
                     _timer.Start();
                     break;
 
@@ -263,12 +263,12 @@ namespace Taskulon5000
                 case WhiteFormStates.appearing:
                     if ((this.Width < this._fullWidth) && (this.SideOfDock == SizeSide.LEFT))
                     {
-                        this.SetBounds(this.Left, (int)(this.Top), (int)(this.Width + this.nIncrementShow), (int)this.Height);
+                        this.SetBounds(this.Left, this.Top, this.Width + this.nIncrementShow, this.Height);
                     }
                     else if (this.Width < this._fullWidth)
                     {
-                        this.SetBounds((int)(this.Left - this.nIncrementShow), (int)this.Top,
-                            (int)(this.Width + this.nIncrementShow), (int)this.Height);
+                        this.SetBounds(this.Left - this.nIncrementShow, this.Top,
+                            this.Width + this.nIncrementShow, this.Height);
                     }
                     else
                     {
@@ -280,11 +280,11 @@ namespace Taskulon5000
                         {
                             // The sidebar rectangle is re-read so the right edge sits flush
                             // against the sidebar's left edge whatever the steps added up to.
-                            this.SetBounds((int)(_taskulonWindow.left - this._fullWidth), (int)(this.Top), (int)this._fullWidth, (int)this._fullHeight);
+                            this.SetBounds(_taskulonWindow.left - this._fullWidth, this.Top, this._fullWidth, this._fullHeight);
                         }
                         else
                         {
-                            this.SetBounds(this.Left, (int)this.Top, (int)this._fullWidth, (int)this._fullHeight);
+                            this.SetBounds(this.Left, this.Top, this._fullWidth, this._fullHeight);
                         }
                         this._formState = WhiteFormStates.visible;
                         if (_stealFocus)
@@ -314,12 +314,12 @@ namespace Taskulon5000
                     _askedWidth = this.Width - this.nIncrementShow;
                     if ((this.Width > 0) && (this.SideOfDock == SizeSide.LEFT))
                     {
-                        this.SetBounds(this.Left, (int)this.Top, (int)(this.Width - this.nIncrementShow), (int)this.Height);
+                        this.SetBounds(this.Left, this.Top, this.Width - this.nIncrementShow, this.Height);
                     }
                     else if (this.Width > 0)
                     {
-                        this.SetBounds((int)(this.Left + this.nIncrementShow), (int)this.Top,
-                            (int)(this.Width - this.nIncrementShow), (int)this.Height);
+                        this.SetBounds(this.Left + this.nIncrementShow, this.Top,
+                            this.Width - this.nIncrementShow, this.Height);
                     }
                     else
                     {
@@ -377,21 +377,21 @@ namespace Taskulon5000
             // checked state.
             this.toolStripButton_Private.CheckedChanged += new EventHandler(toolStripButton_Private_CheckedChanged);
 
-            // Status codes match the history entries written by the toolbar: 0 started, 1 paused,
-            // 2 stopped. Any other value enables all three buttons.
+            // Status codes match the history entries written by the toolbar. Any other value
+            // enables all three buttons.
             switch (_dbRow.CurrentWorkStatus)
             {
-                case 2:
+                case (int)Types.WorkStatus.STOPPED:
                     this.toolStripButton_Pause.Enabled = false;
                     this.toolStripButton_Stop.Enabled = false;
                     this.toolStripButton_Start.Enabled = true;
                     break;
-                case 0:
+                case (int)Types.WorkStatus.WORKING:
                     this.toolStripButton_Pause.Enabled = true;
                     this.toolStripButton_Stop.Enabled = true;
                     this.toolStripButton_Start.Enabled = false;
                 break;
-                case 1:
+                case (int)Types.WorkStatus.PAUSED:
                     this.toolStripButton_Pause.Enabled = false;
                 this.toolStripButton_Stop.Enabled = true;
                 this.toolStripButton_Start.Enabled = true;
@@ -469,9 +469,9 @@ namespace Taskulon5000
 
         private void textBox_estHours_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Keys pass only if they are backspace (8), digits, or a '.' when none is present.
+            // Keys pass only if they are backspace, digits, or a '.' when none is present.
             // Pasted text is not filtered here.
-            if (!((e.KeyChar == 8) || Char.IsDigit(e.KeyChar)))
+            if (!((e.KeyChar == (char)Keys.Back) || Char.IsDigit(e.KeyChar)))
             {
                 //allow one decimal point in the est hours
                 if (!((e.KeyChar == '.') && !this.textBox_estHours.Text.Contains(".")))
@@ -509,9 +509,9 @@ namespace Taskulon5000
             if (interruption.ShowDialog() == DialogResult.OK)
             {
                 string sDescription = interruption.description.Text;
-                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, 0);
+                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, (int)Types.WorkStatus.WORKING);
                 // Status and history change only on OK. Cancel leaves both untouched.
-                _dbRow.CurrentWorkStatus = 0;
+                _dbRow.CurrentWorkStatus = (int)Types.WorkStatus.WORKING;
                 this.toolStripButton_Pause.Enabled = true;
                 this.toolStripButton_Stop.Enabled = true;
                 this.toolStripButton_Start.Enabled = false;
@@ -530,8 +530,8 @@ namespace Taskulon5000
             if (interruption.ShowDialog() == DialogResult.OK)
             {
                 string sDescription = interruption.description.Text;
-                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, 1);
-                _dbRow.CurrentWorkStatus = 1;
+                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, (int)Types.WorkStatus.PAUSED);
+                _dbRow.CurrentWorkStatus = (int)Types.WorkStatus.PAUSED;
                 this.toolStripButton_Pause.Enabled = false;
                 this.toolStripButton_Stop.Enabled = true;
                 this.toolStripButton_Start.Enabled = true;
@@ -550,8 +550,8 @@ namespace Taskulon5000
             if (interruption.ShowDialog() == DialogResult.OK)
             {
                 string sDescription = interruption.description.Text;
-                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, 2);
-                _dbRow.CurrentWorkStatus = 2;
+                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, (int)Types.WorkStatus.STOPPED);
+                _dbRow.CurrentWorkStatus = (int)Types.WorkStatus.STOPPED;
                 this.toolStripButton_Pause.Enabled = false;
                 this.toolStripButton_Stop.Enabled = false;
                 this.toolStripButton_Start.Enabled = true;
@@ -570,7 +570,7 @@ namespace Taskulon5000
             if (interruption.ShowDialog() == DialogResult.OK)
             {
                 string sDescription = interruption.description.Text;
-                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, 3);
+                ((Tasks)_dbRow.Table.DataSet).TaskHistory.AddTaskHistoryRow(_dbRow.NodeID, Now, sDescription, (int)Types.WorkStatus.NOTE);
             }
 
             interruption.Dispose();
