@@ -74,10 +74,10 @@ namespace Taskulon5000
 			[Browsable(false), Editor(typeof(PathEditor), typeof(UITypeEditor)), Category("Taskulon Internal Settings"), Description("Last Opened/Saved file.")]
 			public string LastOpenFile {
 				get {
-					return ((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "LastOpenFile", "");
+					return _taskulon.GetSetting("Taskulon", "LastOpenFile", "");
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "LastOpenFile", value);
+					_taskulon.SetSetting("Taskulon", "LastOpenFile", value);
 				}
 			}
 
@@ -88,13 +88,13 @@ namespace Taskulon5000
 					// so reading it leaves the window where it is. A value that is not a number
 					// makes int.Parse throw.
 					return new Point(
-						int.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "LocationMainX", ((System.Windows.Forms.Form)_taskulon).Location.X.ToString())),
-						int.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "LocationMainY", ((System.Windows.Forms.Form)_taskulon).Location.Y.ToString()))
+						int.Parse(_taskulon.GetSetting("Taskulon", "LocationMainX", ((System.Windows.Forms.Form)_taskulon).Location.X.ToString())),
+						int.Parse(_taskulon.GetSetting("Taskulon", "LocationMainY", ((System.Windows.Forms.Form)_taskulon).Location.Y.ToString()))
 					);
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "LocationMainX", value.X.ToString());
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "LocationMainY", value.Y.ToString());
+					_taskulon.SetSetting("Taskulon", "LocationMainX", value.X.ToString());
+					_taskulon.SetSetting("Taskulon", "LocationMainY", value.Y.ToString());
 				}
 			}
 
@@ -102,13 +102,13 @@ namespace Taskulon5000
 			public Size SizeMain {
 				get {
 					return new Size(
-						int.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "SizeMainWidth", ((System.Windows.Forms.Form)_taskulon).Width.ToString())),
-						int.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "SizeMainHeight", ((System.Windows.Forms.Form)_taskulon).Height.ToString()))
+						int.Parse(_taskulon.GetSetting("Taskulon", "SizeMainWidth", ((System.Windows.Forms.Form)_taskulon).Width.ToString())),
+						int.Parse(_taskulon.GetSetting("Taskulon", "SizeMainHeight", ((System.Windows.Forms.Form)_taskulon).Height.ToString()))
 					);
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "SizeMainWidth", value.Width.ToString());
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "SizeMainHeight", value.Height.ToString());
+					_taskulon.SetSetting("Taskulon", "SizeMainWidth", value.Width.ToString());
+					_taskulon.SetSetting("Taskulon", "SizeMainHeight", value.Height.ToString());
 				}
 			}
 
@@ -118,17 +118,17 @@ namespace Taskulon5000
 					// The dock edge is stored as an int and cast through sbyte before becoming
 					// ABE_FLAGS. A stored value that is not a number makes int.Parse throw. The
 					// default is LEFT.
-					return (ABE_FLAGS)(sbyte)int.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "InitialDock", ((int)ABE_FLAGS.LEFT).ToString()));
+					return (ABE_FLAGS)(sbyte)int.Parse(_taskulon.GetSetting("Taskulon", "InitialDock", ((int)ABE_FLAGS.LEFT).ToString()));
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "InitialDock", ((int)value).ToString());
+					_taskulon.SetSetting("Taskulon", "InitialDock", ((int)value).ToString());
 				}
 			}
 
 			[Category("Taskulon Settings"), Description("Clicking on the close box minimizes Taskulon5000 to the System Tray when True."), DefaultValue(true), Browsable(true), DisplayName("Minimize To Tray")]
 			public bool MinimizeToTray {
 				get {
-					return bool.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "MinimizeToTray", "True"));
+					return bool.Parse(_taskulon.GetSetting("Taskulon", "MinimizeToTray", "True"));
 				}
 				set {
 					// MinimizeToTray and ShowInTaskbar cannot both be false. Turning one off
@@ -137,50 +137,50 @@ namespace Taskulon5000
 					if (!value && !ShowInTaskbar) {
 						ShowInTaskbar = true;
 					}
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "MinimizeToTray", value.ToString());
+					_taskulon.SetSetting("Taskulon", "MinimizeToTray", value.ToString());
 				}
 			}
 
 			[Category("Taskulon Settings"), Description("When false, taskulon will only show in the system tray (requires minimize to tray)"), DefaultValue(true), Browsable(true), DisplayName("Show in Task Bar?")]
 			public bool ShowInTaskbar {
 				get {
-					return bool.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "ShowInTaskbar", "True"));
+					return bool.Parse(_taskulon.GetSetting("Taskulon", "ShowInTaskbar", "True"));
 				}
 				set {
 					if (!value && !MinimizeToTray) {
 						MinimizeToTray = true;
 					}
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "ShowInTaskbar", value.ToString());
+					_taskulon.SetSetting("Taskulon", "ShowInTaskbar", value.ToString());
 				}
 			}
 
 			[Category("Taskulon Settings"), Description("Set this to True if you no longer wish to see the balloon tip when Taskulon5000 is minimized."), DefaultValue(true), Browsable(true), DisplayName("Show Minimize Tip?")]
 			public bool ShowMinimizeTip {
 				get {
-					return bool.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "ShowMinimizeTip", "True"));
+					return bool.Parse(_taskulon.GetSetting("Taskulon", "ShowMinimizeTip", "True"));
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "ShowMinimizeTip", value.ToString());
+					_taskulon.SetSetting("Taskulon", "ShowMinimizeTip", value.ToString());
 				}
 			}
 			
 			[Category("Taskulon Settings"), Description("Shows the Did You Know? tips on Start-up when set to True."), DefaultValue(true), Browsable(true), DisplayName("Did You Know?")]
 			public bool DidYouKnow {
 				get {
-					return bool.Parse(((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "DidYouKnow", "True"));
+					return bool.Parse(_taskulon.GetSetting("Taskulon", "DidYouKnow", "True"));
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "DidYouKnow", value.ToString());
+					_taskulon.SetSetting("Taskulon", "DidYouKnow", value.ToString());
 				}
 			}
 
 			[Browsable(false)]
 			public string LastVersion {
 				get {
-					return ((ITaskulonSettings)_taskulon).GetSetting("Taskulon", "LastVersion", "");
+					return _taskulon.GetSetting("Taskulon", "LastVersion", "");
 				}
 				set {
-					((ITaskulonSettings)_taskulon).SetSetting("Taskulon", "LastVersion", value.ToString());
+					_taskulon.SetSetting("Taskulon", "LastVersion", value);
 				}
 			}
 		}
@@ -656,31 +656,30 @@ namespace Taskulon5000
 		}
 
 		private void ShowHide() {
-			// windowState 1 means the window is shown normally, so it gets hidden to the tray.
-			// States 0, 3 and 21 count as hidden or minimized and get restored. Any other value
-			// does nothing.
+			// A window shown normally gets hidden to the tray. Hidden, maximized and state 21 get
+			// restored. Any other value does nothing.
 			int windowState = GetWindowVisibleState(this.Handle, 0, 0);
-			if(windowState == 1) { // SW_SHOWNORMAL
+			if(windowState == (int)RalneTor.Common.WindowState.SW_SHOWNORMAL) {
 				// The taskbar button is dropped while hidden unless the user wants it shown and
 				// minimize-to-tray is off.
 				if(!_prefrences.ShowInTaskbar || _prefrences.MinimizeToTray) {
 					this.ShowInTaskbar = false;
 				}
 				KillDetailWindows();
-				User32.ShowWindow(this.Handle, 0); // SW_HIDE
+				User32.ShowWindow(this.Handle, (int)RalneTor.Common.WindowState.SW_HIDE);
 				if(_prefrences.ShowMinimizeTip) {
 					notifyIcon1.ShowBalloonTip(1, "Taskulon5000",
 						"Taskulon5000 Has minimized itself to the tray.", ToolTipIcon.Info);
 				}
 				
 			}
-			else if(windowState == 0 ||
+			else if(windowState == (int)RalneTor.Common.WindowState.SW_HIDE ||
 					windowState == 21 ||
-					windowState == 3) {
+					windowState == (int)RalneTor.Common.WindowState.SW_SHOWMAXIMIZED) {
 				if(_prefrences.ShowInTaskbar || !_prefrences.MinimizeToTray) {
 					this.ShowInTaskbar = true;
 				}
-				User32.ShowWindow(this.Handle, 9); // SW_RESTORE
+				User32.ShowWindow(this.Handle, (int)RalneTor.Common.WindowState.SW_RESTORE);
 				User32.SetForegroundWindow(this.Handle);
 			}
 		}
@@ -880,7 +879,7 @@ namespace Taskulon5000
 			// names. The value is read from the "value" attribute.
 			XmlNode node = _settings.SelectSingleNode(string.Format("/settings/{0}/{1}", section, variable));
 			if(node != null) {
-				XmlAttribute attr = node.Attributes["value"] as XmlAttribute;
+				XmlAttribute attr = node.Attributes["value"];
 				if(attr != null) {
 					_settingsCache[section + "." + variable] = attr.Value;
 					return attr.Value;
@@ -902,17 +901,17 @@ namespace Taskulon5000
 				settingsNode = _settings.CreateElement("settings");
 				_settings.AppendChild(settingsNode);
 			}
-			XmlNode sectionNode = settingsNode.SelectSingleNode(section) as XmlNode;
+			XmlNode sectionNode = settingsNode.SelectSingleNode(section);
 			if(sectionNode == null) {
 				sectionNode = _settings.CreateElement(section);
 				settingsNode.AppendChild(sectionNode);
 			}
-			XmlNode varNode = sectionNode.SelectSingleNode(variable) as XmlNode;
+			XmlNode varNode = sectionNode.SelectSingleNode(variable);
 			if(varNode == null) {
 				varNode = _settings.CreateElement(variable);
 				sectionNode.AppendChild(varNode);
 			}
-			XmlAttribute varAttr = varNode.Attributes["value"] as XmlAttribute;
+			XmlAttribute varAttr = varNode.Attributes["value"];
 			if(varAttr == null) {
 				varAttr = _settings.CreateAttribute("value");
 				varNode.Attributes.Append(varAttr);
@@ -1001,9 +1000,9 @@ namespace Taskulon5000
 		private void DefaultPriorities() {
 			// A list with no priorities gets High, Normal and Low, with Normal as the default.
 			if(_tasksDB.Priority.Rows.Count <= 0) {
-				_tasksDB.Priority.AddPriorityRow(1, "High", System.Drawing.ColorTranslator.ToHtml(Color.DarkRed), false);
-				_tasksDB.Priority.AddPriorityRow(2, "Normal", System.Drawing.ColorTranslator.ToHtml(Color.Black), true);
-				_tasksDB.Priority.AddPriorityRow(3, "Low", System.Drawing.ColorTranslator.ToHtml(Color.DarkGreen), false);
+				_tasksDB.Priority.AddPriorityRow((int)TaskPriority.High, "High", System.Drawing.ColorTranslator.ToHtml(Color.DarkRed), false);
+				_tasksDB.Priority.AddPriorityRow((int)TaskPriority.Normal, "Normal", System.Drawing.ColorTranslator.ToHtml(Color.Black), true);
+				_tasksDB.Priority.AddPriorityRow((int)TaskPriority.Low, "Low", System.Drawing.ColorTranslator.ToHtml(Color.DarkGreen), false);
 			}
 		}
 
