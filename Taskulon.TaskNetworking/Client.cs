@@ -355,7 +355,7 @@ namespace Taskulon.TaskNetworking
 									u_bComplete,
 									false,
 									false,
-									(byte)TaskPriority.Normal,
+									(int)Types.WorkStatus.STOPPED,
 									u_bEstHours,
 									true);
 								// Only rows that were added without an exception are counted and
