@@ -62,9 +62,9 @@ namespace Taskulon.TreeViewer
             // detaching is swallowed so that base disposal still runs.
             try {
                 Load -= new EventHandler(this.PForm_Load);
-                this.contextMenu.Popup -= new EventHandler(this.contextMenuStrip1_Opening);
-                this.contextMenu_New.Click -= new EventHandler(this.newTaskToolStripMenuItem_Click);
-                this.contextMenu_Child.Click -= new EventHandler(this.newChildTaskToolStripMenuItem_Click);
+                this.contextMenu.Popup -= new EventHandler(this.contextMenu_Popup);
+                this.contextMenu_New.Click -= new EventHandler(this.contextMenu_New_Click);
+                this.contextMenu_Child.Click -= new EventHandler(this.contextMenu_Child_Click);
                 this.treeViewEX1.MouseDown -= new MouseEventHandler(this.treeViewEX1_MouseDown);
                 this.treeViewEX1.AfterSelect -= new TreeViewEventHandler(this.treeViewEX1_AfterSelect);
                 _taskulon.TasksDB.TaskList.TaskListRowChanged -= new TaskListRowChangeEventHandler(this.TaskList_TaskListRowChanged);
@@ -226,10 +226,10 @@ namespace Taskulon.TreeViewer
             // it creates.
             InitializeComponent();
             Load += new EventHandler(this.PForm_Load);
-            contextMenu.Popup += new EventHandler(this.contextMenuStrip1_Opening);
+            contextMenu.Popup += new EventHandler(this.contextMenu_Popup);
             treeViewEX1.ContextMenu = this.contextMenu;
-            contextMenu_New.Click += new EventHandler(this.newTaskToolStripMenuItem_Click);
-            contextMenu_Child.Click += new EventHandler(this.newChildTaskToolStripMenuItem_Click);
+            contextMenu_New.Click += new EventHandler(this.contextMenu_New_Click);
+            contextMenu_Child.Click += new EventHandler(this.contextMenu_Child_Click);
             treeViewEX1.MouseDown += new MouseEventHandler(this.treeViewEX1_MouseDown);
             treeViewEX1.AfterSelect += new TreeViewEventHandler(this.treeViewEX1_AfterSelect);
             
@@ -239,17 +239,17 @@ namespace Taskulon.TreeViewer
 
             _taskulon.TasksDB.TaskList.TaskListRowChanged += new TaskListRowChangeEventHandler(this.TaskList_TaskListRowChanged);
             _taskulon.TasksDB.TaskList.TaskListRowDeleting += new TaskListRowChangeEventHandler(this.TaskList_TaskListRowDeleting);
-            contextMenu_Complete.Click += new EventHandler(this.markAsToolStripMenuItem_Click);
-            contextMenu_Private.Click += new EventHandler(this.markToolStripMenuItem_Click);
+            contextMenu_Complete.Click += new EventHandler(this.contextMenu_Complete_Click);
+            contextMenu_Private.Click += new EventHandler(this.contextMenu_Private_Click);
 
             
             treeViewEX1.AfterCollapse += new TreeViewEventHandler(this.treeViewEX1_AfterCollapse);
             treeViewEX1.AfterExpand += new TreeViewEventHandler(this.treeViewEX1_AfterExpand);
 
-            contextMenu_DELETE.Click += new EventHandler(this.deleteTaskToolStripMenuItem_Click);
-            contextMenu_MoveUP.Click += new EventHandler(this.moveUpToolStripMenuItem_Click);
-            contextMenu_MoveDOWN.Click += new EventHandler(this.moveDownToolStripMenuItem_Click);
-            contextMenu_MoveROOT.Click += new EventHandler(this.moveToRootToolStripMenuItem_Click);
+            contextMenu_DELETE.Click += new EventHandler(this.contextMenu_DELETE_Click);
+            contextMenu_MoveUP.Click += new EventHandler(this.contextMenu_MoveUP_Click);
+            contextMenu_MoveDOWN.Click += new EventHandler(this.contextMenu_MoveDOWN_Click);
+            contextMenu_MoveROOT.Click += new EventHandler(this.contextMenu_MoveROOT_Click);
 
             contextMenu_SortPriority.Click +=  new EventHandler(contextMenu_SortPriority_Click);
 
@@ -289,7 +289,7 @@ namespace Taskulon.TreeViewer
                     {
 
                         TreeNode dragNode = (TreeNode)e.Data.GetData(PForm.NodeObjectName);
-                        TreeNode dropNode = (TreeNode)treeView.SelectedNode;
+                        TreeNode dropNode = treeView.SelectedNode;
                         // Dropping a node on itself, or on one of its own descendants, would
                         // create a cycle in the parent chain, so the drop is ignored.
                         if (dragNode == dropNode)
@@ -479,7 +479,7 @@ namespace Taskulon.TreeViewer
             }
         }
 
-        private void contextMenuStrip1_Opening(object sender, EventArgs e)
+        private void contextMenu_Popup(object sender, EventArgs e)
         {
             // Items that act on a task are hidden when no node is selected. Move items are hidden
             // when the move is impossible: Up for the first sibling, Down for the last, and Root
@@ -587,7 +587,7 @@ namespace Taskulon.TreeViewer
         /// 2 and 3. The nodes themselves move later, when the row-changed events reposition them by
         /// SortOrder.
         /// </summary>
-        private void moveUpToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_MoveUP_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
             if (treeViewEX1.SelectedNode != null)
@@ -613,7 +613,7 @@ namespace Taskulon.TreeViewer
         /// <summary>
         /// Mirror of Move Up: swaps SortOrder with the next sibling.
         /// </summary>
-        private void moveDownToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_MoveDOWN_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
             if (treeViewEX1.SelectedNode != null)
@@ -635,7 +635,7 @@ namespace Taskulon.TreeViewer
             treeViewEX1.EndUpdate();
         }
 
-        private void moveToRootToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_MoveROOT_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
 
@@ -653,12 +653,12 @@ namespace Taskulon.TreeViewer
             treeViewEX1.EndUpdate();
         }
 
-        private void newTaskToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_New_Click(object sender, EventArgs e)
         {
             PriorityRow d = null;
             // If several priorities are marked Default, the last one returned wins. If none is
             // marked, the task gets a null priority.
-            System.Collections.IEnumerator rc = ((PriorityDataTable)_taskulon.TasksDB.Priority).Select(String.Format("Default=True")).GetEnumerator();
+            System.Collections.IEnumerator rc = _taskulon.TasksDB.Priority.Select("Default=True").GetEnumerator();
             while (rc.MoveNext()) {
                 d = (PriorityRow)rc.Current;
             }
@@ -682,7 +682,7 @@ namespace Taskulon.TreeViewer
                     false,
                     false,
                     false,
-                    2,
+                    (int)Taskulon.Database.Types.WorkStatus.STOPPED,
                     0,
                     false);
             }
@@ -694,13 +694,13 @@ namespace Taskulon.TreeViewer
             }
         }
 
-        private void newChildTaskToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_Child_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
             if (treeViewEX1.SelectedNode != null)
             {
                 PriorityRow d = null;
-                System.Collections.IEnumerator rc = ((PriorityDataTable)_taskulon.TasksDB.Priority).Select(String.Format("Default=True")).GetEnumerator();
+                System.Collections.IEnumerator rc = _taskulon.TasksDB.Priority.Select("Default=True").GetEnumerator();
                 while (rc.MoveNext()) {
                     d = (PriorityRow)rc.Current;
                 }
@@ -720,7 +720,7 @@ namespace Taskulon.TreeViewer
                         false,
                         false,
                         false,
-                        2,
+                        (int)Taskulon.Database.Types.WorkStatus.STOPPED,
                         0,
                         false);
                     treeViewEX1.SelectedNode.Expand();
@@ -733,7 +733,7 @@ namespace Taskulon.TreeViewer
             treeViewEX1.EndUpdate();
         }
 
-        private void markAsToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_Complete_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
             if (treeViewEX1.SelectedNode != null)
@@ -747,7 +747,7 @@ namespace Taskulon.TreeViewer
             treeViewEX1.EndUpdate();
         }
 
-        private void deleteTaskToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_DELETE_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
             if (treeViewEX1.SelectedNode != null)
@@ -767,7 +767,7 @@ namespace Taskulon.TreeViewer
             treeViewEX1.EndUpdate();
         }
 
-        private void markToolStripMenuItem_Click(object sender, EventArgs e)
+        private void contextMenu_Private_Click(object sender, EventArgs e)
         {
             treeViewEX1.BeginUpdate();
             if (treeViewEX1.SelectedNode != null)
@@ -798,30 +798,28 @@ namespace Taskulon.TreeViewer
         /// root tasks and recursing into each task's children. The tree reorders itself from the
         /// resulting change events.
         /// </summary>
-        private void SortDatabase(string p)
+        private void SortDatabase(string order)
         {
-            System.Collections.IEnumerator rc = ((TaskListDataTable)_taskulon.TasksDB.TaskList).Select("ParentNodeID Is Null", String.Format("{0} SortOrder ASC", p)).GetEnumerator();
+            System.Collections.IEnumerator rc = _taskulon.TasksDB.TaskList.Select("ParentNodeID Is Null", String.Format("{0} SortOrder ASC", order)).GetEnumerator();
             int sortOrderCount = 0;
             while (rc.MoveNext()) {
-                TaskListRow pRow;
-                pRow = (TaskListRow)rc.Current;
+                TaskListRow pRow = (TaskListRow)rc.Current;
                 pRow.SortOrder = sortOrderCount;
-                SortChildren(pRow, p);
+                SortChildren(pRow, order);
                 sortOrderCount++;
             }
         }
         
-        private void SortChildren(TaskListRow myPRow, string p)
+        private void SortChildren(TaskListRow myPRow, string order)
         {
             // Single quotes in the NodeID are doubled so that the value stays a valid string
             // literal in the row filter.
-            System.Collections.IEnumerator rc = ((TaskListDataTable)_taskulon.TasksDB.TaskList).Select(String.Format("ParentNodeID='{0}'", myPRow.NodeID.Replace("'", "''")), String.Format("{0} SortOrder ASC", p)).GetEnumerator();
+            System.Collections.IEnumerator rc = _taskulon.TasksDB.TaskList.Select(String.Format("ParentNodeID='{0}'", myPRow.NodeID.Replace("'", "''")), String.Format("{0} SortOrder ASC", order)).GetEnumerator();
             int sortOrderCount = 0;
             while (rc.MoveNext()) {
-                TaskListRow cRow;
-                cRow = (TaskListRow)rc.Current;
+                TaskListRow cRow = (TaskListRow)rc.Current;
                 cRow.SortOrder = sortOrderCount;
-                SortChildren(cRow, p);
+                SortChildren(cRow, order);
                 sortOrderCount++;
             }
         }
@@ -994,10 +992,9 @@ namespace Taskulon.TreeViewer
 
                 // Root tasks are added in SortOrder, so each node's index matches its SortOrder.
                 // The row-changed handler relies on that match.
-                System.Collections.IEnumerator rc = ((TaskListDataTable)_taskulon.TasksDB.TaskList).Select("ParentNodeID is null", "SortOrder ASC").GetEnumerator();
+                System.Collections.IEnumerator rc = _taskulon.TasksDB.TaskList.Select("ParentNodeID is null", "SortOrder ASC").GetEnumerator();
                 while (rc.MoveNext()) {
-                    TaskListRow dr;
-                    dr = (TaskListRow)rc.Current;
+                    TaskListRow dr = (TaskListRow)rc.Current;
                     TreeNode n = treeViewEX1.Nodes.Add(dr.NodeID, dr.Title);
                     n.Tag = dr;
                     treeViewEX1.GenerateNodeLabel(n);
@@ -1048,10 +1045,9 @@ namespace Taskulon.TreeViewer
         private void AddChildren(TreeNode n, TaskListRow parentRow)
         {
             _hasBeenActivated = true;
-            System.Collections.IEnumerator rc = ((TaskListDataTable)_taskulon.TasksDB.TaskList).Select(String.Format("ParentNodeID='{0}'", parentRow.NodeID.Replace("'", "''")), "SortOrder ASC").GetEnumerator();
+            System.Collections.IEnumerator rc = _taskulon.TasksDB.TaskList.Select(String.Format("ParentNodeID='{0}'", parentRow.NodeID.Replace("'", "''")), "SortOrder ASC").GetEnumerator();
             while (rc.MoveNext()) {
-                TaskListRow dr;
-                dr = (TaskListRow)rc.Current;
+                TaskListRow dr = (TaskListRow)rc.Current;
                 TreeNode cn = n.Nodes.Add(dr.NodeID, dr.Title);
                 cn.Tag = dr;
                 treeViewEX1.GenerateNodeLabel(cn);

@@ -198,7 +198,7 @@ namespace Taskulon.TreeViewer
             RalneTor.Common.Kernel32.RtlMoveMemory(ref nmtvcd, m.LParam, Marshal.SizeOf(nmtvcd));
 
             // dwItemSpec carries the native item handle, which is mapped back to its TreeNode.
-            TreeNode n = TreeNode.FromHandle(this, (IntPtr) (nmtvcd.nmcd.dwItemSpec));
+            TreeNode n = TreeNode.FromHandle(this, nmtvcd.nmcd.dwItemSpec);
             Graphics g = Graphics.FromHdc(nmtvcd.nmcd.hdc);
             Rectangle r = n.Bounds;
             if(n.IsSelected) {
