@@ -145,8 +145,7 @@ namespace Taskulon.Notifications {
 			public TimeSpan TimePrior {
 				get {
 					// TimeSpan.Parse throws on a stored value it cannot parse.
-					TimeSpan time = TimeSpan.Parse(_taskulon.GetSetting("Notifications", "TimePrior", "00:00:10"));
-					return time;
+					return TimeSpan.Parse(_taskulon.GetSetting("Notifications", "TimePrior", "00:00:10"));
 				}
 				set {
 					_taskulon.SetSetting("Notifications", "TimePrior", value.ToString());

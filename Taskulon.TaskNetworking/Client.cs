@@ -218,8 +218,7 @@ namespace Taskulon.TaskNetworking
 			if (didTasks)
 			{
 				// I'm sure there's a better way to do this...
-				XmlTextReader sReader;
-				sReader = new XmlTextReader(tempName);
+				XmlTextReader sReader = new XmlTextReader(tempName);
 				// With a null resolver, external DTDs and entities named in the server file are
 				// not fetched.
 				sReader.XmlResolver = null;

@@ -161,7 +161,7 @@ namespace Taskulon.TaskNetworking
                 // This reset happens before the SettingChanged handler is attached on the next
                 // line, so it cannot start the client while the plugin is still being wired up.
                 _prefrences.AutoDownloadNext = false;
-                (_taskulon as ITaskulonSettings).SettingChanged += new SettingChangedDelegate(SettingChanged);
+                _taskulon.SettingChanged += new SettingChangedDelegate(SettingChanged);
                 // The client receives the same preferences and this plugin, so it reads live
                 // settings.
                 _client = new Client(_taskulon, _prefrences, this);
@@ -286,11 +286,11 @@ namespace Taskulon.TaskNetworking
                     // The fallback string matches the DefaultValue attribute so the property grid
                     // and stored data agree. A stored value that is not a boolean makes bool.Parse
                     // throw.
-                    return bool.Parse((_taskulon as ITaskulonSettings).GetSetting("ServerClient", "Enable", "False"));
+                    return bool.Parse(_taskulon.GetSetting("ServerClient", "Enable", "False"));
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "Enable", value.ToString());
+                    _taskulon.SetSetting("ServerClient", "Enable", value.ToString());
                 }
             }
 
@@ -299,11 +299,11 @@ namespace Taskulon.TaskNetworking
             {
                 get
                 {
-                    return bool.Parse((_taskulon as ITaskulonSettings).GetSetting("ServerClient", "AutoDownload", "True"));
+                    return bool.Parse(_taskulon.GetSetting("ServerClient", "AutoDownload", "True"));
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "AutoDownload", value.ToString());
+                    _taskulon.SetSetting("ServerClient", "AutoDownload", value.ToString());
                 }
             }
 
@@ -316,11 +316,11 @@ namespace Taskulon.TaskNetworking
             {
                 get
                 {
-                    return bool.Parse((_taskulon as ITaskulonSettings).GetSetting("ServerClient", "AutoDownloadNext", "False"));
+                    return bool.Parse(_taskulon.GetSetting("ServerClient", "AutoDownloadNext", "False"));
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "AutoDownloadNext", value.ToString());
+                    _taskulon.SetSetting("ServerClient", "AutoDownloadNext", value.ToString());
                 }
             }
 
@@ -329,11 +329,11 @@ namespace Taskulon.TaskNetworking
             {
                 get
                 {
-                    return (_taskulon as ITaskulonSettings).GetSetting("ServerClient", "Host", "");
+                    return _taskulon.GetSetting("ServerClient", "Host", "");
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "Host", value);
+                    _taskulon.SetSetting("ServerClient", "Host", value);
                 }
             }
 
@@ -344,11 +344,11 @@ namespace Taskulon.TaskNetworking
                 {
                     // int.Parse throws if the stored port is not a number. When nothing is stored,
                     // 21301 is returned.
-                    return int.Parse((_taskulon as ITaskulonSettings).GetSetting("ServerClient", "Port", "21301"));
+                    return int.Parse(_taskulon.GetSetting("ServerClient", "Port", "21301"));
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "Port", value.ToString());
+                    _taskulon.SetSetting("ServerClient", "Port", value.ToString());
                 }
             }
 
@@ -357,10 +357,10 @@ namespace Taskulon.TaskNetworking
             {
                 get
                 {
-                    return (_taskulon as ITaskulonSettings).GetSetting("ServerClient", "UserName", "");
+                    return _taskulon.GetSetting("ServerClient", "UserName", "");
                 }
                 set {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "UserName", value);
+                    _taskulon.SetSetting("ServerClient", "UserName", value);
                 }
             }
 
@@ -371,11 +371,11 @@ namespace Taskulon.TaskNetworking
                 {
                     // A new PasswordString is built on each read. Only its Password text is
                     // written back on set.
-                    return new PasswordString((_taskulon as ITaskulonSettings).GetSetting("ServerClient", "Password", ""));
+                    return new PasswordString(_taskulon.GetSetting("ServerClient", "Password", ""));
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "Password", value.Password);
+                    _taskulon.SetSetting("ServerClient", "Password", value.Password);
                 }
             }
 
@@ -384,11 +384,11 @@ namespace Taskulon.TaskNetworking
             {
                 get
                 {
-                    return new PasswordString((_taskulon as ITaskulonSettings).GetSetting("ServerClient", "ServerPassword", ""));
+                    return new PasswordString(_taskulon.GetSetting("ServerClient", "ServerPassword", ""));
                 }
                 set
                 {
-                    (_taskulon as ITaskulonSettings).SetSetting("ServerClient", "ServerPassword", value.Password);
+                    _taskulon.SetSetting("ServerClient", "ServerPassword", value.Password);
                 }
             }
         }
