@@ -253,21 +253,7 @@ namespace Taskulon.UpdaterBlock
 		private System.Windows.Forms.ProgressBar progressBarUpdates;
 		private System.Windows.Forms.TabControl tabControl1;
 
-		private System.EventHandler _shutDownTaskulon;
-
-		public event System.EventHandler ShutDownTaskulon
-		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			add
-			{
-				this._shutDownTaskulon += value;
-			}
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			remove
-			{
-				this._shutDownTaskulon -= value;
-			}
-		}
+		public event System.EventHandler ShutDownTaskulon;
 
 
 		public PForm_Updater(int pid, UPDATE_TYPE type)
@@ -289,7 +275,7 @@ namespace Taskulon.UpdaterBlock
 
 			this._client.DownloadProgressChanged += this._client_DownloadProgressChanged;
 			this._client.DownloadFileCompleted += this._client_DownloadFileCompleted;
-			this.buttonUpdates.Click += this.button1_Click;
+			this.buttonUpdates.Click += this.buttonUpdates_Click;
 			this.Load += this.PForm_Updater_Load;
 
 			this.progressBarUpdates.Maximum = 100;
@@ -325,9 +311,9 @@ namespace Taskulon.UpdaterBlock
 
 		private void OnShutDown(System.EventArgs e)
 		{
-			if (this._shutDownTaskulon != null)
+			if (this.ShutDownTaskulon != null)
 			{
-				this._shutDownTaskulon(this, e);
+				this.ShutDownTaskulon(this, e);
 			}
 		}
 
@@ -418,7 +404,7 @@ namespace Taskulon.UpdaterBlock
 			this.progressBarUpdates.Refresh();
 		}
 
-		private void button1_Click(object sender, System.EventArgs e)
+		private void buttonUpdates_Click(object sender, System.EventArgs e)
 		{
 			// A second click while a download runs would queue the files again and stop it.
 			if (this._client.IsBusy)
@@ -480,7 +466,7 @@ namespace Taskulon.UpdaterBlock
 
 			ProcessStartInfo psi = new ProcessStartInfo("wait.bat");
 			psi.WindowStyle = ProcessWindowStyle.Hidden;
-			psi.Arguments = string.Format("{0}", this._pid);
+			psi.Arguments = this._pid.ToString();
 			psi.CreateNoWindow = true;
 			System.Diagnostics.Process.Start(psi);
 		}
