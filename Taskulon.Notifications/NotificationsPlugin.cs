@@ -30,7 +30,7 @@ namespace Taskulon.Notifications {
 				// list is not safe to read from two threads; every change restarts it with a new copy.
 				_notifier.TaskList = _taskulon.TasksDB.TaskList.Copy();
 				_notifier.KEEP_RUNNING = true;
-				_notifyThread = new Thread(_notifier.NotifyThead);
+				_notifyThread = new Thread(_notifier.NotifyThread);
 				_notifyThread.Name = "Taskulon5000 Notify Thread " + _notifyThread.ManagedThreadId.ToString();
 				_notifyThread.Start();
 				//run it the first time.

@@ -30,7 +30,7 @@ namespace Taskulon.Notifications {
 		/// NotifyObject. A timeout means a reminder is due. A signal from PulseNotify means the
 		/// next task should be recomputed.
 		/// </summary>
-		internal void NotifyThead() {
+		internal void NotifyThread() {
 			// The first wait is never meant to time out, because RunMacro pulses right after the
 			// thread starts. The empty title and description also stop any pop-up from showing.
 			NotifyObject notify = new NotifyObject(TimeSpan.Parse("00:10:00"), "", "");

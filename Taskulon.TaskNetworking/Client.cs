@@ -39,7 +39,7 @@ namespace Taskulon.TaskNetworking
 		/// only 5 ms; after that, each wait is the value RunClient returns. PulseClient ends a wait
 		/// early.
 		/// </summary>
-		public void ClientThead()
+		public void ClientThread()
 		{
 			int waitTime = 5;
 			while (this.KEEP_RUNNING)
@@ -341,7 +341,7 @@ namespace Taskulon.TaskNetworking
 							}
 
 							//Add the tasklist item
-							bool sucess = false;
+							bool success = false;
 							try
 							{
 								_taskulon.TasksDB.TaskList.AddTaskListRow(u_sid,
@@ -359,14 +359,14 @@ namespace Taskulon.TaskNetworking
 									true);
 								// Only rows that were added without an exception are counted and
 								// reported back to the server.
-								sucess = true;	
+								success = true;	
 							}
 							catch(Exception)
 							{
 							}
 
-							//Add sucessful items to string
-							if (sucess)
+							//Add successful items to string
+							if (success)
 							{
 								returnCount++;
 								downloadedIDs.Add(u_sid);

@@ -226,7 +226,7 @@ namespace Taskulon.TaskNetworking
                 // starting a second one.
                 StopMacro();
                 _client.KEEP_RUNNING = true;
-                _clientThread = new Thread(new ThreadStart(_client.ClientThead));
+                _clientThread = new Thread(new ThreadStart(_client.ClientThread));
                 // The managed thread id is appended so each restart gets a distinct name.
                 _clientThread.Name = "Taskulon5000 ClientThread " + _clientThread.ManagedThreadId.ToString();
                 _clientThread.Start();
