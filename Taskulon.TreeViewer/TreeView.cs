@@ -58,8 +58,8 @@ namespace Taskulon.TreeViewer
         /// Shared brush and pen whose colour is reset before each use, so every drawing step must
         /// set the colour it needs first.
         /// </summary>
-        private SolidBrush     b;
-        private Pen            p;
+        private SolidBrush _brush;
+        private Pen _pen;
         private const int      TIMER_PAD = 2;
         private const int      PRIVATE_PAD = 2;
         private ImageList _imageList;
@@ -89,8 +89,8 @@ namespace Taskulon.TreeViewer
             {
             }
 
-            p = new Pen(Color.Black);
-            b = new SolidBrush(SystemColors.Window);
+            _pen = new Pen(Color.Black);
+            _brush = new SolidBrush(SystemColors.Window);
 		}
 
         protected override void WndProc(ref Message m)
@@ -173,11 +173,10 @@ namespace Taskulon.TreeViewer
             RalneTor.Common.Kernel32.RtlMoveMemory(ref nmtvcd, m.LParam, Marshal.SizeOf(nmtvcd));
 
             Graphics g = Graphics.FromHdc(nmtvcd.nmcd.hdc);
-            b.Color = BackColor;
+            _brush.Color = BackColor;
             Rectangle r = ClientRectangle;
             
-            g.FillRectangle(b, this.ClientRectangle);
-            r = ClientRectangle;
+            g.FillRectangle(_brush, this.ClientRectangle);
             r.Size = new Size(140, 200);
             r.X = 12;
             g.DrawString("You currently have zero tasks in your task list." + Environment.NewLine + Environment.NewLine + "Right click anywhere in this area to add a new task to your task list.", Font, SystemBrushes.GrayText, r);
@@ -205,10 +204,10 @@ namespace Taskulon.TreeViewer
                 DrawSelected(g, n);
             }
             else {
-                b.Color = BackColor;
+                _brush.Color = BackColor;
                 // Unselected rows are cleared across the whole client width so that leftovers from
                 // an earlier paint are erased.
-                g.FillRectangle(b, ClientRectangle.Left, r.Y, ClientRectangle.Width, r.Height);
+                g.FillRectangle(_brush, ClientRectangle.Left, r.Y, ClientRectangle.Width, r.Height);
             }
             
             DrawLines(g, r, nmtvcd.iLevel, n);
@@ -306,17 +305,17 @@ namespace Taskulon.TreeViewer
                 DueWhen w = DueToday(d);
                 if(w == DueWhen.TODAY) 
                 {
-                    b.Color = Color.Salmon;
+                    _brush.Color = Color.Salmon;
                 }
                 else if(w == DueWhen.PAST)
                 {
-                    b.Color = Color.Red;
+                    _brush.Color = Color.Red;
                 }
                 else
                 {
-                    b.Color = SystemColors.GrayText;
+                    _brush.Color = SystemColors.GrayText;
                 }
-                g.DrawString(dateString, this.Font, b, dateBounds);
+                g.DrawString(dateString, this.Font, _brush, dateBounds);
             }
         }
 
@@ -330,10 +329,10 @@ namespace Taskulon.TreeViewer
             RectangleF r = n.Bounds;
             r.Width = g.MeasureString(tlr.Title, this.Font).Width;
             r.Height -= 1;
-            p.Color = Color.DarkBlue;
-            b.Color = Color.AliceBlue;
-            g.FillRectangle(b, r);
-            g.DrawRectangle(p, r.X, r.Y, r.Width, r.Height);
+            _pen.Color = Color.DarkBlue;
+            _brush.Color = Color.AliceBlue;
+            g.FillRectangle(_brush, r);
+            g.DrawRectangle(_pen, r.X, r.Y, r.Width, r.Height);
         }
 
         /// <summary>
@@ -503,14 +502,14 @@ namespace Taskulon.TreeViewer
             if(isHot) 
             {
                 fs |= FontStyle.Underline;
-                b.Color = SystemColors.HotTrack;
+                _brush.Color = SystemColors.HotTrack;
             }
 
             // Checked (done) overrides hot: strikeout is added and the colour becomes grey.
             if(n.Checked)
             {
                 fs |= FontStyle.Strikeout;
-                b.Color = SystemColors.GrayText;
+                _brush.Color = SystemColors.GrayText;
             }
             
             f.Dispose();
@@ -526,15 +525,15 @@ namespace Taskulon.TreeViewer
                         // priority's ForeColor is read as an HTML colour string.
                         if(tlr.IsNull("Priority") || tlr.PriorityRow == null)
                         { 
-                            b.Color = ForeColor;
+                            _brush.Color = ForeColor;
                         }
                         else
                         {
-                            b.Color = System.Drawing.ColorTranslator.FromHtml(tlr.PriorityRow.ForeColor);
+                            _brush.Color = System.Drawing.ColorTranslator.FromHtml(tlr.PriorityRow.ForeColor);
                         }
                     }
 
-                    g.DrawString(tlr.Title, f, b, n.Bounds.Location);
+                    g.DrawString(tlr.Title, f, _brush, n.Bounds.Location);
                 }
                 catch(Exception )
                 {
@@ -542,8 +541,8 @@ namespace Taskulon.TreeViewer
             }
             else
             {
-                b.Color = SystemColors.WindowText;
-                g.DrawString(n.Text, f, b, n.Bounds.Location);
+                _brush.Color = SystemColors.WindowText;
+                g.DrawString(n.Text, f, _brush, n.Bounds.Location);
             }
             f.Dispose();
         }     //  DrawText()
@@ -642,28 +641,28 @@ namespace Taskulon.TreeViewer
 
         private void DrawBox(Graphics g, Rectangle r, TreeNode n)
         {
-            p.Color = SystemColors.WindowText;
+            _pen.Color = SystemColors.WindowText;
             Rectangle box = BoxBounds(r);
         
             if(n.Nodes.Count > 0)
             {
                 if(ClientRectangle.IntersectsWith(box))
                 {
-                    b.Color = SystemColors.ControlDark;
+                    _brush.Color = SystemColors.ControlDark;
 
                     // Draws the shadow offset by PRIVATE_PAD first, then the box on top of it,
                     // giving a drop-shadow look.
-                    g.FillRectangle(b, box.Left + PRIVATE_PAD, box.Top + PRIVATE_PAD, box.Width, box.Height);
-                    b.Color = n.TreeView.BackColor;
-                    g.FillRectangle(b, box.Left, box.Top, box.Width, box.Height);
-                    g.DrawRectangle(p, box.Left, box.Top, box.Width, box.Height);
+                    g.FillRectangle(_brush, box.Left + PRIVATE_PAD, box.Top + PRIVATE_PAD, box.Width, box.Height);
+                    _brush.Color = n.TreeView.BackColor;
+                    g.FillRectangle(_brush, box.Left, box.Top, box.Width, box.Height);
+                    g.DrawRectangle(_pen, box.Left, box.Top, box.Width, box.Height);
                 
                     // Draw the Minus
-                    g.DrawLine(p, box.Left + PRIVATE_PAD, box.Top + box.Height / 2, box.Right - PRIVATE_PAD, box.Top + box.Height / 2);
+                    g.DrawLine(_pen, box.Left + PRIVATE_PAD, box.Top + box.Height / 2, box.Right - PRIVATE_PAD, box.Top + box.Height / 2);
                     // The vertical stroke turns the minus into a plus on collapsed nodes.
                     if(!n.IsExpanded)
                     {
-                        g.DrawLine(p, box.Left + box.Width / 2, box.Top + PRIVATE_PAD, box.Left + box.Width / 2, box.Bottom - PRIVATE_PAD);
+                        g.DrawLine(_pen, box.Left + box.Width / 2, box.Top + PRIVATE_PAD, box.Left + box.Width / 2, box.Bottom - PRIVATE_PAD);
                     }
                 }
             }
@@ -686,20 +685,20 @@ namespace Taskulon.TreeViewer
 
         private void DrawLines(Graphics g, Rectangle r, int level, TreeNode n)
         {
-            p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
-            p.Color = Color.DimGray;
+            _pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+            _pen.Color = Color.DimGray;
             if(n.Parent != null)
             {
-				g.DrawLine(p, r.Left - 8, r.Bottom - r.Height / 2 - 1, r.Left, r.Bottom - r.Height / 2 - 1);
+				g.DrawLine(_pen, r.Left - 8, r.Bottom - r.Height / 2 - 1, r.Left, r.Bottom - r.Height / 2 - 1);
 				// A sibling further down means the vertical line runs the full row height; the
 				// last child's line stops at the connector, forming an L.
 				if(n.Parent.Nodes.IndexOf(n) < (n.Parent.Nodes.Count - 1))
 				{
-					g.DrawLine(p, r.Left - 9, r.Top, r.Left - 9, r.Bottom);
+					g.DrawLine(_pen, r.Left - 9, r.Top, r.Left - 9, r.Bottom);
 				}
 				else				
 				{
-					g.DrawLine(p, r.Left - 9, r.Top, r.Left - 9, r.Bottom - r.Height / 2 - 1);
+					g.DrawLine(_pen, r.Left - 9, r.Top, r.Left - 9, r.Bottom - r.Height / 2 - 1);
 				}
 				// Continues ancestors' vertical lines through this row wherever an ancestor still
 				// has a later sibling.
@@ -708,23 +707,22 @@ namespace Taskulon.TreeViewer
 					if((temp.Parent != null) && (temp.Parent.Nodes.IndexOf(temp) < temp.Parent.Nodes.Count - 1))
 					{
 						r.X = temp.Bounds.Left;
-						g.DrawLine(p, r.Left - 9, r.Top, r.Left - 9, r.Bottom);
+						g.DrawLine(_pen, r.Left - 9, r.Top, r.Left - 9, r.Bottom);
 					}
 				}
 
 			}
 			else if(n.Nodes.Count > 0)
 			{
-				g.DrawLine(p, r.Left - 8, r.Bottom - r.Height / 2 - 1, r.Left, r.Bottom - r.Height / 2 - 1);
+				g.DrawLine(_pen, r.Left - 8, r.Bottom - r.Height / 2 - 1, r.Left, r.Bottom - r.Height / 2 - 1);
 			}
             // The pen is shared, so its dash style is restored for the solid drawing that follows.
-            p.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+            _pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
         } 
 
 		private Rectangle GetItemRect(IntPtr hTreeItem)
 		{
-			Rectangle rInstance = TreeNode.FromHandle(this, hTreeItem).Bounds;
-			return rInstance;
+			return TreeNode.FromHandle(this, hTreeItem).Bounds;
 						
 		} //  GetItemRect()
 
@@ -734,8 +732,7 @@ namespace Taskulon.TreeViewer
 
 		private string GetItemText(IntPtr hTreeItem)
 		{
-			string sInstance = TreeNode.FromHandle(this, hTreeItem).Text;
-			return sInstance;
+			return TreeNode.FromHandle(this, hTreeItem).Text;
 						
 		} //  GetItemText()
 
